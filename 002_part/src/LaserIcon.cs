@@ -1,0 +1,15 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class LaserIcon : MonoBehaviour
+{
+    /// <summary>
+    /// Editor-only icon marking laser positions in the scene view.
+    /// </summary>
+    public virtual void OnDrawGizmos()
+    {
+        Gizmos.DrawIcon(base.transform.position, "LaserIcon.tif");
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Renders its cubemap only when the quality level changes, with double the sizes that
+/// RenderCubeMap uses.
+/// </summary>
+[ExecuteInEditMode, Serializable]
+public class RenderCubeMapOnce : MonoBehaviour
+{
+    private int cubemapSize;
+    private bool oneFacePerFrame;
+    private Camera cam;
+    private RenderTexture rtex;
+    /// <summary>
+    /// oldLevel starts at its default value, so a quality setting that differs from it triggers the
+    /// first render in LateUpdate.
+    /// </summary>
+    private QualityLevel oldLevel;
+    public RenderCubeMapOnce()
+    {
+        this.cubemapSize = 0x80;
+    }
+    public void Start()
+    {
+    }
+    /// <summary>
+    /// Maps quality levels 0–5 to sizes 16–512. Other levels keep the previous size.
+    /// </summary>
+    public void SwitchDetalisation()
+    {
+        int level = QualitySettings.GetQualityLevel();
+        if (level == 0)
+        {
+            this.cubemapSize = 0x10;
+        }
+        else if (level == 1)
+        {
+            this.cubemapSize = 0x20;
+        }
+        else if (level == 2)
+        {
+            this.cubemapSize = 0x40;
+        }
+        else if (level == 3)
+        {
+            this.cubemapSize = 0x80;
+        }
+        else if (level == 4)
+        {
+            this.cubemapSize = 0x100;
+        }
+        else if (level == 5)
+        {
+            this.cubemapSize = 0x200;
+        }
+        this.oldLevel = (QualityLevel) QualitySettings.GetQualityLevel();
+    }
+    public void LateUpdate()
+    {
+        if (this.oldLevel != ((QualityLevel) QualitySettings.GetQualityLevel()))
+        {
+            this.SwitchDetalisation();
+            // The texture is dropped so that the full render below recreates it at the new size.
+            UnityEngine.Object.DestroyImmediate(this.rtex);
+            this.UpdateCubemap(0x3f);
+        }
+    }
+    public void UpdateCubemap(int faceMask)
+    {
+        if (!this.cam)
+        {
+            GameObject go = new GameObject("CubemapCameraOnce", new Type[] { typeof(Camera) });
+            go.hideFlags = HideFlags.HideAndDontSave;
+            go.transform.position = this.transform.position;
+            go.transform.rotation = Quaternion.identity;
+            this.cam = go.camera;
+            // No culling mask is set here, so the camera uses its default.
+            this.cam.farClipPlane = 80f;
+            this.cam.enabled = false;
+        }
+        if (!this.rtex)
+        {
+            this.rtex = new RenderTexture(this.cubemapSize, this.cubemapSize, 0x10);
+            this.rtex.isPowerOfTwo = true;
+            this.rtex.isCubemap = true;
+            this.rtex.hideFlags = HideFlags.HideAndDontSave;
+            this.renderer.sharedMaterial.SetTexture("_Cube", this.rtex);
+        }
+        this.cam.transform.position = this.transform.position;
+        this.cam.RenderToCubemap(this.rtex, faceMask);
+    }
+    public void OnDisable()
+    {
+        UnityEngine.Object.DestroyImmediate(this.cam);
+        UnityEngine.Object.DestroyImmediate(this.rtex);
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Cycles RotatePart through the Rotations array, one entry per activation, over two seconds each.
+/// </summary>
+[Serializable]
+public class ab : MonoBehaviour
+{
+    private PortalColisionController PCScript;
+    public Transform RotatePart;
+    public Vector3[] Rotations;
+    public bool PingPong;
+    public int CurrentState;
+    private float ActionTime;
+    private bool BeginRotation;
+    private bool BeginMoving;
+    private int Step;
+    private int PrevState;
+    public void Start()
+    {
+        GameObject portalController = GameObject.FindWithTag("PortalController");
+        this.PCScript = ((PortalColisionController) portalController.GetComponent("PortalColisionController"));
+        // Step starts at the inspector's CurrentState, so the first activation moves on from that
+        // entry.
+        this.Step = this.CurrentState;
+    }
+    public void OnActive()
+    {
+        // Activations that arrive while a rotation is still running are ignored.
+        if (!this.BeginRotation)
+        {
+            this.Step++;
+            this.PrevState = this.CurrentState;
+            if (this.PingPong)
+            {
+                // The range is Length - 1. With 3 entries, ping-pong gives 0,1,2,1,0, while Repeat
+                // gives only 0,1,0,1 and never reaches the last entry.
+                this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
+            }
+            else
+            {
+                this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) (this.Rotations.Length - 1));
+            }
+            this.ActionTime = 0f;
+            this.BeginRotation = true;
+        }
+    }
+    public void Update()
+    {
+        if (this.BeginRotation)
+        {
+            // Both portals are removed every frame while the part turns.
+            PCScript.DestroyPortal(1, true);
+            PCScript.DestroyPortal(2, true);
+
+            this.ActionTime += (Time.deltaTime / 2f);
+            this.ActionTime = Mathf.Clamp01(this.ActionTime);
+            Vector3 angle = Vector3.Lerp(this.Rotations[this.PrevState], this.Rotations[this.CurrentState], this.ActionTime);
+            Quaternion rotate = this.RotatePart.rotation;
+            rotate.eulerAngles = angle;
+            this.RotatePart.rotation = rotate;
+            if (this.ActionTime == 1f)
+            {
+                this.BeginRotation = false;
+            }
+        }
+    }
+}
