@@ -1,20 +1,6 @@
 using UnityEngine;
 
 #region INSIDE
-public enum Zone {
-	Inside,
-	InsideEnter,
-	Outside,
-	OutsideExit,
-	None
-}
-
-public enum Status {
-	Enter,
-	Stay,
-	Exit
-}
-
 [System.Serializable]
 public class iObject { // The object inside the trigger zone
 	public int id;

@@ -19,20 +19,3 @@ public enum TObjectKind
 	TPortal,
 	TAngryBird
 }
-[Serializable]
-public enum Zone
-{
-	Inside,
-	Outside,
-	Ignore,
-	Block,
-	Block2,
-	None
-}
-[Serializable]
-public enum Status
-{
-	Modified,
-	Remove,
-	None
-}
