@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static IList<string> OpenedUrls { get { return s_Opened.AsReadOnly(); } }
 		public static IList<string> EvaluatedScripts { get { return s_Evaluated.AsReadOnly(); } }
 		/// <summary>GUI.DrawTexture calls of the last frame.</summary>
-		public static IList<KeyValuePair<Rect, Texture>> GuiDrawn { get { return GUI.s_Drawn.AsReadOnly(); } }
+		public static IList<GuiDraw> GuiDrawn { get { return GUI.s_Drawn.AsReadOnly(); } }
 
 		/// <summary>Start afresh: empty scene, no levels, prefs, input, time, screen and settings as new.</summary>
 		public static void Start()

@@ -234,10 +234,21 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		internal static readonly List<KeyValuePair<Rect, Texture>> s_Drawn = new List<KeyValuePair<Rect, Texture>>();
+		internal static readonly List<GuiDraw> s_Drawn = new List<GuiDraw>();
 
-		/// <summary>Recorded for the frame.</summary>
-		public static void DrawTexture(Rect position, Texture image) { s_Drawn.Add(new KeyValuePair<Rect, Texture>(position, image)); }
+		/// <summary>Tints what is drawn after it; the frame starts white.</summary>
+		public static Color color { get; set; } = Color.white;
+
+		/// <summary>Recorded for the frame, with the tint.</summary>
+		public static void DrawTexture(Rect position, Texture image) { s_Drawn.Add(new GuiDraw { rect = position, texture = image, color = color }); }
+	}
+
+	/// <summary>Host-side record of one GUI.DrawTexture call.</summary>
+	public struct GuiDraw
+	{
+		public Rect rect;
+		public Texture texture;
+		public Color color;
 	}
 
 	public static class Gizmos

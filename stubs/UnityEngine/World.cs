@@ -91,10 +91,31 @@ namespace UnityEngine
 				if (go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = go;
+			if (c is MonoBehaviour) InitSerialized(c);
 			go.m_Components.Add(c);
 			if (c is MonoBehaviour mb && !go.m_IsAsset) s_Behaviours.Add(mb);
 			if (!go.m_IsAsset) Wake(c);
 			return c;
+		}
+
+		/// <summary>As the engine's serializer does: a script's serialized arrays, lists, strings and
+		/// [Serializable] objects are never null.</summary>
+		static void InitSerialized(object script)
+		{
+			for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(script) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(script, string.Empty);
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializable(ft.GetElementType())) f.SetValue(script, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(ft.GetGenericArguments()[0])) f.SetValue(script, Activator.CreateInstance(ft));
+				}
+		}
+
+		static bool IsSerializable(Type t)
+		{
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsValueType && t.Namespace == "UnityEngine");
 		}
 
 		/// <summary>Awake, then OnEnable; while a scene is being built they wait until it is complete.</summary>
@@ -558,6 +579,7 @@ namespace UnityEngine
 			foreach (AudioSource a in SceneComponents<AudioSource>()) a.Advance(delta);
 			ForEachBehaviour("LateUpdate", true);
 			GUI.s_Drawn.Clear();
+			GUI.color = Color.white;
 			ForEachBehaviour("OnRenderObject", true);
 			foreach (Camera cam in SceneComponents<Camera>())
 				if (cam.enabled && cam.gameObject.activeInHierarchy)
