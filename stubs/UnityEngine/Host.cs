@@ -120,6 +120,9 @@ namespace UnityEngine
 			return Shader.s_Globals.TryGetValue(propertyName, out v) ? v : null;
 		}
 
+		/// <summary>The scene's live components of a type, as the editor's hierarchy lists them.</summary>
+		public static T[] All<T>() where T : Component { return new List<T>(World.SceneComponents<T>()).ToArray(); }
+
 		public static Vector3 LinePosition(LineRenderer line, int index) { return line.m_Positions[index]; }
 		public static float LineWidth(LineRenderer line) { return line.m_StartWidth; }
 
