@@ -46,6 +46,7 @@ public static class Chamber
 		Wall("Partition West", new Vector3(-5.5f, 3, -6), new Vector3(9, 6, 0.4f), Default);
 		Wall("Partition East", new Vector3(5.5f, 3, -6), new Vector3(9, 6, 0.4f), Default);
 		Wall("Lintel", new Vector3(0, 4.5f, -6), new Vector3(2, 3, 0.4f), Default);
+		Wall("Small panel", new Vector3(-9.9f, 2.5f, 4), new Vector3(0.2f, 1, 1), Portalable);
 	}
 
 	static GameObject Sparks(string name)

@@ -1,0 +1,67 @@
+using UnityEngine;
+
+/// <summary>A player's input, as the host feeds it: keys, mouse buttons and mouse movement.</summary>
+public static class Play
+{
+	public static GameObject Player { get { return GameObject.Find("Player"); } }
+	public static FpsWalker Walker { get { return Player.GetComponent<FpsWalker>(); } }
+
+	public static void Tap(KeyCode key)
+	{
+		Host.Press(key);
+		Host.Frame();
+		Host.Release(key);
+		Host.Frame();
+	}
+
+	public static void Hold(KeyCode key, float seconds)
+	{
+		Host.Press(key);
+		Host.Seconds(seconds);
+		Host.Release(key);
+	}
+
+	public static void Click(int button)
+	{
+		Host.PressMouse(button);
+		Host.Frame();
+		Host.ReleaseMouse(button);
+		Host.Frame();
+	}
+
+	/// <summary>Moves the mouse sideways over ten physics steps, turning by that many degrees.</summary>
+	public static void Turn(float degrees) { Mouse("Mouse X", degrees / 10f / Factor(Walker.horizontalSpeed)); }
+
+	/// <summary>Moves the mouse up (positive) or down over ten physics steps.</summary>
+	public static void Pitch(float degrees) { Mouse("Mouse Y", degrees / 10f / Factor(Walker.verticalSpeed)); }
+
+	/// <summary>Turns to face a point on the level, then lets the eyes settle.</summary>
+	public static void Face(Vector3 point)
+	{
+		Vector3 flat = point - Player.transform.position;
+		flat.y = 0;
+		Vector3 forward = Player.transform.forward;
+		float angle = Vector3.Angle(forward, flat);
+		if (Vector3.Cross(forward, flat).y < 0) angle = -angle;
+		Turn(angle);
+		Host.Seconds(0.6f);
+		Transform eyes = Walker.Eyes.transform;
+		Vector3 toPoint = point - eyes.position;
+		float down = Mathf.Rad2Deg * (float)System.Math.Atan2(-toPoint.y, new Vector2(toPoint.x, toPoint.z).magnitude);
+		float current = eyes.localEulerAngles.x > 180 ? eyes.localEulerAngles.x - 360 : eyes.localEulerAngles.x;
+		if (Mathf.Abs(down - current) > 0.01f) Pitch(current - down);
+	}
+
+	static float Factor(float speed)
+	{
+		FpsWalker w = Walker;
+		return w.MouseSensitivity * 2 * speed * 0.5f;
+	}
+
+	static void Mouse(string axis, float perStep)
+	{
+		Host.SetAxis(axis, perStep);
+		for (int i = 0; i < 10; i++) Host.Frame();
+		Host.SetAxis(axis, 0);
+	}
+}
