@@ -106,8 +106,13 @@ namespace UnityEngine
 
 		internal virtual Bounds WorldBounds() { return new Bounds(transform.position, transform.position); }
 
-		/// <summary>The boxes the controller and bodies are pushed out of; a mesh gives one per triangle.</summary>
-		internal virtual IEnumerable<Bounds> SolidParts() { yield return WorldBounds(); }
+		/// <summary>The moves that take a box (asked for anew after each move) out of this collider: bounds
+		/// against bounds along the shallowest axis; a mesh pushes along each triangle's normal.</summary>
+		internal virtual IEnumerable<Vector3> PushesOut(Func<Bounds> box)
+		{
+			Bounds b = box(), mine = WorldBounds();
+			if (b.Intersects(mine)) yield return b.PushOutOf(mine);
+		}
 
 		/// <summary>Ray parameter and normal of the entry point; no hit when the ray starts inside.</summary>
 		internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
@@ -223,9 +228,39 @@ namespace UnityEngine
 			return points.Count == 0 ? base.WorldBounds() : Bounds.Around(points);
 		}
 
-		internal override IEnumerable<Bounds> SolidParts()
+		internal override IEnumerable<Vector3> PushesOut(Func<Bounds> box)
 		{
-			foreach (Vector3[] t in WorldTriangles()) yield return Bounds.Around(t);
+			foreach (Vector3[] t in WorldTriangles())
+			{
+				Bounds b = box();
+				Vector3 n = Vector3.Cross(t[1] - t[0], t[2] - t[0]).normalized;
+				if (n == Vector3.zero || !b.Intersects(Bounds.Around(t)) || !Overlaps(b, t, n)) continue;
+				Vector3 c = b.center, e = (b.max - b.min) * 0.5f;
+				float side = Vector3.Dot(n, c - t[0]);
+				if (side < 0) { n = -n; side = -side; }
+				float depth = e.x * Math.Abs(n.x) + e.y * Math.Abs(n.y) + e.z * Math.Abs(n.z) - side;
+				if (depth > 0) yield return n * depth;
+			}
+		}
+
+		/// <summary>Separating-axis test of a box and a triangle.</summary>
+		static bool Overlaps(Bounds b, Vector3[] tri, Vector3 normal)
+		{
+			Vector3 c = b.center, e = (b.max - b.min) * 0.5f;
+			Vector3[] v = { tri[0] - c, tri[1] - c, tri[2] - c };
+			Vector3[] edges = { v[1] - v[0], v[2] - v[1], v[0] - v[2] };
+			Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
+			List<Vector3> tests = new List<Vector3>(axes) { normal };
+			foreach (Vector3 a in axes)
+				foreach (Vector3 edge in edges) tests.Add(Vector3.Cross(a, edge));
+			foreach (Vector3 axis in tests)
+			{
+				if (axis.sqrMagnitude < 1e-12f) continue;
+				float p0 = Vector3.Dot(v[0], axis), p1 = Vector3.Dot(v[1], axis), p2 = Vector3.Dot(v[2], axis);
+				float r = e.x * Math.Abs(axis.x) + e.y * Math.Abs(axis.y) + e.z * Math.Abs(axis.z);
+				if (Math.Min(p0, Math.Min(p1, p2)) >= r || Math.Max(p0, Math.Max(p1, p2)) <= -r) return false;
+			}
+			return true;
 		}
 
 		/// <summary>The nearest triangle the ray crosses, either face.</summary>
@@ -313,11 +348,8 @@ namespace UnityEngine
 			foreach (Collider other in Physics.Solids())
 			{
 				if (other == this || Physics.Ignored(this, other)) continue;
-				foreach (Bounds part in other.SolidParts())
+				foreach (Vector3 push in other.PushesOut(WorldBounds))
 				{
-					Bounds mine = WorldBounds();
-					if (!mine.Intersects(part)) continue;
-					Vector3 push = mine.PushOutOf(part);
 					transform.position += push;
 					Vector3 n = push.normalized;
 					if (n.y > 0.7f) flags |= CollisionFlags.Below;
@@ -548,11 +580,8 @@ namespace UnityEngine
 				foreach (Collider other in Solids())
 				{
 					if (own.Contains(other) || Ignored(mine, other)) continue;
-					foreach (Bounds part in other.SolidParts())
+					foreach (Vector3 push in other.PushesOut(mine.WorldBounds))
 					{
-						Bounds b = mine.WorldBounds();
-						if (!b.Intersects(part)) continue;
-						Vector3 push = b.PushOutOf(part);
 						body.transform.position += push;
 						Vector3 n = push.normalized;
 						float into = Vector3.Dot(body.velocity, n);
