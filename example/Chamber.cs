@@ -12,10 +12,16 @@ public static class Chamber
 	public const int Scanner1 = 15, Scanner2 = 16, Transparency = 18, LaserGlass = 21, AntiGravity = 22;
 	public const int ShotFailLayers = (1 << Default) | (1 << Clone) | (1 << Movable);
 
+	static Transform s_Portal1, s_Portal2, s_HitWaveIn, s_HitWaveOut;
+
 	public static void Build()
 	{
 		// Portal shadows are for rays only; nothing collides with them.
 		for (int i = 0; i < 32; i++) Physics.IgnoreLayerCollision(Shadow, i, true);
+		s_Portal1 = Portal("Portal1");
+		s_Portal2 = Portal("Portal2");
+		s_HitWaveIn = HitWave("Hit wave in");
+		s_HitWaveOut = HitWave("Hit wave out");
 		Room();
 		PortalController();
 		GameObject player = PlayerObject(new Vector3(0, 1, -2));
@@ -26,6 +32,46 @@ public static class Chamber
 		GameObject exit = global::Build.Box("Exit", null, new Vector3(0, 1, -8.5f), new Vector3(2, 2, 1), Default, true);
 		exit.AddComponent<NextLevel>();
 		Tips(player);
+		GameObject panelA = PredefinedPanel("Predefined panel A", new Vector3(-9.85f, 1.6f, 0.5f));
+		GameObject panelB = PredefinedPanel("Predefined panel B", new Vector3(-9.85f, 1.6f, 8f));
+		global::Build.Box("Predefined trigger", null, new Vector3(-5.5f, 1, 0.5f), new Vector3(1.5f, 2, 1.5f), Default, true)
+			.AddComponent<PredefinedPortalCreate>().PredefinedPortal = panelA;
+		GameObject switcher = Switcher("Switcher", new Vector3(-3, 0, 8));
+		GameObject predefinedSwitch = global::Build.Object("Predefined switch", null, new Vector3(-3, 3, 8));
+		Element(predefinedSwitch, TObjectKind.TButton, false, switcher);
+		predefinedSwitch.AddComponent<PredefinedPortalSwitch>().PredefinedPortals = new[] { panelA, panelB };
+	}
+
+	/// <summary>A portal-able panel on the west wall that opens a portal at its centre, facing the room.</summary>
+	static GameObject PredefinedPanel(string name, Vector3 position)
+	{
+		GameObject panel = Wall(name, position, new Vector3(0.3f, 3.2f, 2f), Portalable);
+		GameObject handler = global::Build.Object("Handler", null, position + new Vector3(1.5f, 0, 0));
+		handler.transform.rotation = Quaternion.FromToRotation(Vector3.up, -Vector3.right);
+		handler.AddComponent<HandlerIcon>();
+		PortalOnSide side = panel.AddComponent<PortalOnSide>();
+		side.Handler = handler.transform;
+		side.isCentered = true;
+		MakingPredefinedPortals maker = panel.AddComponent<MakingPredefinedPortals>();
+		maker.Portal1 = s_Portal1;
+		maker.Portal2 = s_Portal2;
+		maker.HitWaveIn = s_HitWaveIn;
+		maker.HitWaveOut = s_HitWaveOut;
+		return panel;
+	}
+
+	/// <summary>A wall switch: E within reach presses its lever, which runs its animation and its timed
+	/// activation.</summary>
+	public static GameObject Switcher(string name, Vector3 position)
+	{
+		GameObject switcher = global::Build.Object(name, null, position);
+		Element(switcher, TObjectKind.TSwitcher, true);
+		global::Build.Animation(switcher, "Switch_Enabeling", 0.5f, "Switch_Disabeling", 0.5f);
+		switcher.AddComponent<TSwitcher>().WaitTime = 2;
+		switcher.AddComponent<SwitcherIcon>();
+		GameObject lever = global::Build.Box("Lever", switcher.transform, new Vector3(0, 1.2f, 0), new Vector3(0.3f, 0.6f, 0.3f), Default, false);
+		lever.tag = "Switcher";
+		return switcher;
 	}
 
 	static GameObject Wall(string name, Vector3 center, Vector3 size, int layer)
@@ -216,11 +262,11 @@ public static class Chamber
 
 		PortalShoot shoot = player.AddComponent<PortalShoot>();
 		shoot.mainCamera = eyes.camera;
-		shoot.Portal1 = Portal("Portal1");
-		shoot.Portal2 = Portal("Portal2");
+		shoot.Portal1 = s_Portal1;
+		shoot.Portal2 = s_Portal2;
 		shoot.PortalCheck = PortalCheck(SoundObject());
-		shoot.HitWaveIn = HitWave("Hit wave in");
-		shoot.HitWaveOut = HitWave("Hit wave out");
+		shoot.HitWaveIn = s_HitWaveIn;
+		shoot.HitWaveOut = s_HitWaveOut;
 		shoot.layerMask = 1 << Portalable;
 		shoot.layerMaskFail = ShotFailLayers;
 		player.AddComponent<FPSDragObject>();
@@ -245,7 +291,7 @@ public static class Chamber
 		cube.tag = "Cube";
 		global::Build.Renderer(cube, "companion-cube");
 		cube.AddComponent<Rigidbody>();
-		cube.AddComponent<DragObject>();
+		cube.AddComponent<DragObject>().FreeRotation = false;
 		cube.AddComponent<MagnetoObject>();
 		cube.AddComponent<ShakeObject>();
 		cube.AddComponent<SpeedLimiter>();
@@ -313,6 +359,6 @@ public static class Chamber
 			tips.tips[i] = tip;
 		}
 		global::Build.Box("Tip zone carry", null, new Vector3(-7, 1, 6), new Vector3(2, 2, 2), Player, true);
-		global::Build.Box("Tip zone slow motion", null, new Vector3(-7, 1, -3), new Vector3(2, 2, 2), Default, true);
+		global::Build.Box("Tip zone slow motion", null, new Vector3(-7, 1, -3.5f), new Vector3(2, 2, 2), Default, true);
 	}
 }

@@ -29,11 +29,11 @@ public static class Play
 		Host.Frame();
 	}
 
-	/// <summary>Moves the mouse sideways over ten physics steps, turning by that many degrees.</summary>
-	public static void Turn(float degrees) { Mouse("Mouse X", degrees / 10f / Factor(Walker.horizontalSpeed)); }
+	/// <summary>Moves the mouse sideways over some physics steps (ten unless said), turning by that many degrees.</summary>
+	public static void Turn(float degrees, int steps = 10) { Mouse("Mouse X", degrees / steps / Factor(Walker.horizontalSpeed), steps); }
 
 	/// <summary>Moves the mouse up (positive) or down over ten physics steps.</summary>
-	public static void Pitch(float degrees) { Mouse("Mouse Y", degrees / 10f / Factor(Walker.verticalSpeed)); }
+	public static void Pitch(float degrees) { Mouse("Mouse Y", degrees / 10f / Factor(Walker.verticalSpeed), 10); }
 
 	/// <summary>Turns to face a point on the level, then lets the eyes settle.</summary>
 	public static void Face(Vector3 point)
@@ -58,10 +58,10 @@ public static class Play
 		return w.MouseSensitivity * 2 * speed * 0.5f;
 	}
 
-	static void Mouse(string axis, float perStep)
+	static void Mouse(string axis, float perStep, int steps)
 	{
 		Host.SetAxis(axis, perStep);
-		for (int i = 0; i < 10; i++) Host.Frame();
+		for (int i = 0; i < steps; i++) Host.Frame();
 		Host.SetAxis(axis, 0);
 	}
 }

@@ -136,4 +136,171 @@ public class PlayerAndPortalTests
 		Assert.Equal(before, Pcc.portal1);
 		Assert.Contains(Host.All<AudioSource>(), a => a.clip && a.clip.name == "portal-invalid-surface");
 	}
+
+	[Fact]
+	public void J13_PlayerWalkingIntoPortal1ComesOutOfPortal2WithItsMotionTurned()
+	{
+		OpenWithGun();
+		Shoot(1, new Vector3(10, 1.4f, 1));
+		Shoot(0, new Vector3(0, 1.4f, 10));
+		Play.Face(Pcc.portal1.position);
+		GameObject player = Play.Player;
+		Host.Press(KeyCode.W);
+		for (int i = 0; i < 300 && player.transform.position.z < 5; i++) Host.Frame();
+		// Out of the north wall's portal, a little in front of it, moving away from it into the room.
+		Near(new Vector3(Pcc.portal2.position.x, 0.9f, 9.6f), player.transform.position, 0.6f);
+		Assert.True(Play.Walker.Velocity.z < -50f && Mathf.Abs(Play.Walker.Velocity.x) < 10f, "velocity " + Play.Walker.Velocity);
+		Near(-Vector3.forward, player.transform.forward, 0.1f);
+		Host.Seconds(1f);
+		Host.Release(KeyCode.W);
+		Assert.True(player.transform.position.z < 8f);
+		Assert.Null(player.GetComponent("ModifiedFpsScript"));
+		Assert.Equal("Player", player.tag);
+	}
+
+	[Fact]
+	public void J13_CubeFallingIntoAFloorPortalFliesOutOfTheWallPortal()
+	{
+		OpenWithGun();
+		Shoot(0, new Vector3(4, 0, 5));
+		Shoot(1, new Vector3(10, 1.4f, 1));
+		Assert.True(Pcc.portal1isON && Pcc.portal2isON && Pcc.Collision1isON && Pcc.Collision2isON);
+		GameObject cube = GameObject.Find("Cube");
+		cube.transform.position = Pcc.portal2.position + new Vector3(0, 3, 0);
+		float fallSpeed = 0;
+		ModifiedObjectScript mos = null;
+		for (int i = 0; i < 100 && cube.transform.position.y > -0.2f; i++)
+		{
+			fallSpeed = -cube.rigidbody.velocity.y;
+			Host.Frame();
+			mos = mos ?? (ModifiedObjectScript)cube.GetComponent("ModifiedObjectScript");
+		}
+		Assert.NotNull(mos);
+		Host.Frame();
+		// The clone took over: the object called "Cube" is now the one at the wall portal.
+		GameObject real = GameObject.Find("Cube");
+		Assert.False(real.rigidbody.isKinematic);
+		Assert.Equal(Movable, real.layer);
+		Assert.True(real.transform.position.x > 9f, "at " + real.transform.position);
+		Assert.True(real.rigidbody.velocity.x < -0.9f * 0.95f * fallSpeed, "velocity " + real.rigidbody.velocity + " fall " + fallSpeed);
+		Host.Seconds(0.5f);
+		Assert.True(real.transform.position.x < 8f);
+		Assert.Single(Host.All<DragObject>());
+	}
+
+	const int Movable = 11;
+
+	[Fact]
+	public void J13_MagnetsSteerFastBodiesTowardAPortalTheyHeadInto()
+	{
+		OpenWithGun();
+		Shoot(1, new Vector3(10, 1.4f, 1));
+		Shoot(0, new Vector3(0, 1.4f, 10));
+		GameObject cube = GameObject.Find("Cube");
+		cube.transform.position = new Vector3(6, 1.4f, 1);
+		cube.rigidbody.useGravity = false;
+		cube.rigidbody.velocity = new Vector3(10, 0, 1);
+		Host.Frames(5);
+		float before = Vector3.Angle(new Vector3(10, 0, 1), Pcc.portal1.position - new Vector3(6, 1.4f, 1));
+		Assert.True(Vector3.Angle(cube.rigidbody.velocity, Pcc.portal1.position - cube.transform.position) < before);
+		Assert.True(cube.rigidbody.velocity.z < 1f);
+
+		FpsWalker walker = Play.Walker;
+		Play.Face(Pcc.portal1.position);
+		walker.Velocity = Quaternion.AngleAxis(10, Vector3.up) * (Pcc.portal1.position - Play.Player.transform.position).normalized * 400;
+		Vector3 start = walker.Velocity, toPortal = Pcc.portal1.position - Play.Player.transform.position;
+		Host.Frame();
+		start.y = walker.Velocity.y = toPortal.y = 0;
+		Assert.True(Vector3.Angle(walker.Velocity, toPortal) < Vector3.Angle(start, toPortal));
+	}
+
+	[Fact]
+	public void J14_CarryingPicksUpHoldsTurnsAndDropsTheCube()
+	{
+		OpenWithGun();
+		GameObject cube = GameObject.Find("Cube");
+		Play.Face(cube.transform.position);
+		Play.Hold(KeyCode.W, 1.1f);
+		Host.Seconds(0.3f);
+		Play.Face(cube.transform.position);
+		Play.Tap(KeyCode.E);
+		Play.Face(Play.Player.transform.position + Play.Player.transform.forward * 10 + Vector3.up * 0.5f);
+		Host.Seconds(0.5f);
+		DragObject drag = cube.GetComponent<DragObject>();
+		Assert.True(drag.IsHolderAssigned());
+		Transform player = Play.Player.transform;
+		Vector3 local = player.InverseTransformPoint(cube.transform.position);
+		Assert.Equal(1.3f, local.z, 1);
+		Quaternion held = cube.transform.rotation;
+		Play.Tap(KeyCode.R);
+		Host.Seconds(0.5f);
+		Assert.Equal(90f, Vector3.Angle(held * Vector3.up, cube.transform.rotation * Vector3.up), 0);
+		Play.Tap(KeyCode.E);
+		Host.Seconds(1f);
+		Assert.False(drag.IsHolderAssigned());
+		Assert.InRange(cube.transform.position.y, 0.24f, 0.26f);
+
+		// Held again, then left behind by a sharp turn: it is dropped.
+		Play.Face(cube.transform.position);
+		Play.Tap(KeyCode.E);
+		Host.Seconds(0.3f);
+		Assert.True(drag.IsHolderAssigned());
+		Play.Turn(150, 1);
+		Host.Frames(3);
+		Assert.False(drag.IsHolderAssigned());
+	}
+
+	[Fact]
+	public void J14_HeldCubeCarriedThroughAPortalStaysHeld()
+	{
+		OpenWithGun();
+		// The gun is put away while carrying, so the portals are opened first.
+		Shoot(1, new Vector3(10, 1.4f, 1));
+		Shoot(0, new Vector3(0, 1.4f, 10));
+		GameObject cube = GameObject.Find("Cube");
+		Play.Face(cube.transform.position);
+		Play.Hold(KeyCode.W, 1.1f);
+		Host.Seconds(0.3f);
+		Play.Face(cube.transform.position);
+		Play.Tap(KeyCode.E);
+		Play.Face(Pcc.portal1.position);
+		GameObject player = Play.Player;
+		Host.Press(KeyCode.W);
+		for (int i = 0; i < 400 && player.transform.position.z < 5; i++) Host.Frame();
+		Host.Release(KeyCode.W);
+		Host.Seconds(0.5f);
+		Assert.True(player.transform.position.z > 7f, "player at " + player.transform.position);
+		GameObject held = player.GetComponent<FPSDragObject>().HoldObject;
+		Assert.NotNull(held);
+		Assert.Equal(player, held.GetComponent<DragObject>().Holder);
+		Vector3 local = player.transform.InverseTransformPoint(held.transform.position);
+		Assert.True(local.z > 0.8f && local.z < 1.6f, "held at " + local);
+	}
+
+	[Fact]
+	public void J25_PredefinedSurfacesOpenPortalsAtTheirCentre()
+	{
+		Game.Open(Game.FirstChamber);
+		Host.Seconds(0.5f);
+		PortalOnSide side = GameObject.Find("Predefined panel A").GetComponent<PortalOnSide>();
+		Near(Vector3.right, side.SideNormal, 1e-4f);
+		Near(new Vector3(-9.7f, 1.6f, 0.5f), side.CenterPoint, 1e-3f);
+
+		// Walking into the trigger opens portal 1 there, facing the room.
+		Play.Player.transform.position = new Vector3(-5.5f, 0.9f, 0.5f);
+		Host.Seconds(0.5f);
+		Assert.True(Pcc.portal1isON);
+		Near(side.CenterPoint, Pcc.portal1.position, 1e-3f);
+		Near(Vector3.right, Pcc.portal1.up, 1e-3f);
+
+		// The switch cycles the predefined surfaces: A, then B.
+		TObject switcher = GameObject.Find("Switcher").GetComponent<TObject>();
+		GameObject.Find("Switcher").SendMessage("Press");
+		Host.Seconds(0.5f);
+		Near(GameObject.Find("Predefined panel A").GetComponent<PortalOnSide>().CenterPoint, Pcc.portal1.position, 1e-3f);
+		Host.Seconds(3f);
+		GameObject.Find("Switcher").SendMessage("Press");
+		Host.Seconds(0.5f);
+		Near(GameObject.Find("Predefined panel B").GetComponent<PortalOnSide>().CenterPoint, Pcc.portal1.position, 1e-3f);
+	}
 }
