@@ -63,9 +63,10 @@ namespace UnityEngine
 		/// <summary>Builds a prefab or other asset: objects made inside are not in the scene and do not wake.</summary>
 		public static GameObject Asset(Func<GameObject> build)
 		{
+			bool outer = World.BuildingAsset;
 			World.BuildingAsset = true;
 			try { return build(); }
-			finally { World.BuildingAsset = false; }
+			finally { World.BuildingAsset = outer; }
 		}
 
 		public static void RegisterResource(string path, Object asset) { Resources.s_Registered[path] = asset; }
