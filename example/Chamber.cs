@@ -40,6 +40,7 @@ public static class Chamber
 		GameObject predefinedSwitch = global::Build.Object("Predefined switch", null, new Vector3(-3, 3, 8));
 		Element(predefinedSwitch, TObjectKind.TButton, false, switcher);
 		predefinedSwitch.AddComponent<PredefinedPortalSwitch>().PredefinedPortals = new[] { panelA, panelB };
+		Hall.Build();
 	}
 
 	/// <summary>A portal-able panel on the west wall that opens a portal at its centre, facing the room.</summary>
@@ -293,6 +294,7 @@ public static class Chamber
 		cube.AddComponent<Rigidbody>();
 		cube.AddComponent<DragObject>().FreeRotation = false;
 		cube.AddComponent<MagnetoObject>();
+		cube.AddComponent<ObjectAntiGravity>();
 		cube.AddComponent<ShakeObject>();
 		cube.AddComponent<SpeedLimiter>();
 		cube.AddComponent<CubeIcon>();

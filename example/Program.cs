@@ -11,8 +11,11 @@ public static class Program
 	{
 		bool chamberOnly = args.Length > 0 && args[0] == "chamber";
 		Game.Open(chamberOnly ? Game.FirstChamber : Game.Logo);
-		if (!chamberOnly) FrontEndRun();
-		Host.OpenLevel(Game.FirstChamber);
+		if (!chamberOnly)
+		{
+			FrontEndRun();
+			Host.OpenLevel(Game.FirstChamber);
+		}
 		Console.WriteLine("Chamber: level " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
 		ChamberRun();
 		Console.WriteLine("Errors logged: " + Host.Errors.Count);

@@ -185,7 +185,7 @@ public class PlayerAndPortalTests
 		Assert.True(real.rigidbody.velocity.x < -0.9f * 0.95f * fallSpeed, "velocity " + real.rigidbody.velocity + " fall " + fallSpeed);
 		Host.Seconds(0.5f);
 		Assert.True(real.transform.position.x < 8f);
-		Assert.Single(Host.All<DragObject>());
+		Assert.Null(GameObject.Find("Cube(Clone)"));
 	}
 
 	const int Movable = 11;
@@ -197,18 +197,19 @@ public class PlayerAndPortalTests
 		Shoot(1, new Vector3(10, 1.4f, 1));
 		Shoot(0, new Vector3(0, 1.4f, 10));
 		GameObject cube = GameObject.Find("Cube");
-		cube.transform.position = new Vector3(6, 1.4f, 1);
-		cube.rigidbody.useGravity = false;
+		cube.transform.position = new Vector3(6, 1.4f, 1.5f);
 		cube.rigidbody.velocity = new Vector3(10, 0, 1);
 		Host.Frames(5);
-		float before = Vector3.Angle(new Vector3(10, 0, 1), Pcc.portal1.position - new Vector3(6, 1.4f, 1));
-		Assert.True(Vector3.Angle(cube.rigidbody.velocity, Pcc.portal1.position - cube.transform.position) < before);
-		Assert.True(cube.rigidbody.velocity.z < 1f);
+		// Steering is sideways only, toward the portal: 4 per second squared takes off 0.4 in five frames.
+		Assert.Equal(0.6f, cube.rigidbody.velocity.z, 1);
+		Assert.Equal(10f, cube.rigidbody.velocity.x, 1);
+		Vector3 toPortal;
 
 		FpsWalker walker = Play.Walker;
 		Play.Face(Pcc.portal1.position);
 		walker.Velocity = Quaternion.AngleAxis(10, Vector3.up) * (Pcc.portal1.position - Play.Player.transform.position).normalized * 400;
-		Vector3 start = walker.Velocity, toPortal = Pcc.portal1.position - Play.Player.transform.position;
+		Vector3 start = walker.Velocity;
+		toPortal = Pcc.portal1.position - Play.Player.transform.position;
 		Host.Frame();
 		start.y = walker.Velocity.y = toPortal.y = 0;
 		Assert.True(Vector3.Angle(walker.Velocity, toPortal) < Vector3.Angle(start, toPortal));
