@@ -316,7 +316,8 @@ public static class Chamber
 	{
 		GameObject button = global::Build.Object(name, null, position);
 		button.transform.rotation = Quaternion.Euler(-90, 0, 0);
-		Element(button, TObjectKind.TButton, true);
+		TObject t = Element(button, TObjectKind.TButton, true);
+		t.VisibleActivationPath = new[] { PathPiece("Path", position + new Vector3(2, 0.01f, 0), "mtrPath"), PathPiece("Path header", position + new Vector3(3, 0.01f, 0), "mtrPathHeader") };
 		TButton tb = button.AddComponent<TButton>();
 		tb.Button = global::Build.Object("Cap", button.transform, new Vector3(0, 0, 0.03f)).transform;
 		GameObject baseObject = global::Build.Object("Base", button.transform, Vector3.zero);
@@ -328,12 +329,26 @@ public static class Chamber
 		return button;
 	}
 
+	static GameObject PathPiece(string name, Vector3 position, string material)
+	{
+		GameObject piece = global::Build.Object(name, null, position);
+		global::Build.Renderer(piece, material);
+		return piece;
+	}
+
 	/// <summary>A door across a 2 m gap: its local y runs across the gap, so the leaves slide apart.</summary>
 	public static GameObject Door(string name, Vector3 position, params GameObject[] activation)
 	{
 		GameObject door = global::Build.Object(name, null, position);
 		door.transform.rotation = Quaternion.Euler(0, 0, 90);
-		Element(door, TObjectKind.TButton, false, activation);
+		TObject t = Element(door, TObjectKind.TButton, false, activation);
+		// A door that needs no mechanic opens whenever it is enabled, so what activates it enables it too.
+		if (activation.Length > 0)
+		{
+			t.EnabelingObjects = activation;
+			t.Enable = false;
+			t.EnableOnce = false;
+		}
 		TDoor td = door.AddComponent<TDoor>();
 		GameObject baseObject = global::Build.Object("Base", door.transform, Vector3.zero);
 		global::Build.Renderer(baseObject, "door-frame", "door-light");

@@ -15,7 +15,7 @@ public static class Hall
 	public static void Build()
 	{
 		Wall("Hall floor", new Vector3(32, -0.5f, 0), new Vector3(20, 1, 20), Portalable);
-		Wall("Hall ceiling", new Vector3(32, 8.5f, 0), new Vector3(20, 1, 20), Default);
+		Wall("Hall ceiling", new Vector3(32, 8.5f, 0), new Vector3(20, 1, 20), Portalable);
 		Wall("Hall wall west", new Vector3(21.5f, 4, 0), new Vector3(1, 8, 20), Default);
 		Wall("Hall wall east", new Vector3(42.5f, 3, 0), new Vector3(1, 12, 20), Portalable);
 		Wall("Hall wall north", new Vector3(32, 4, 10.5f), new Vector3(20, 8, 1), Default);
@@ -36,8 +36,10 @@ public static class Hall
 		LaserAcceptor("Laser acceptor north", new Vector3(30, 1.5f, 9.5f), -Vector3.forward);
 		LaserCube("Laser cube", new Vector3(26, 0.25f, 6));
 
-		Funnel("Funnel", new Vector3(36, 0, 4), false);
-		Funnel("Funnel B", new Vector3(39, 0, 4), true);
+		Funnel("Funnel", new Vector3(36, 0, 4), null);
+		Funnel("Funnel B", new Vector3(39, 0, 4), Chamber.Switcher("Funnel switch", new Vector3(39, 0, 9.5f)));
+		GameObject door = Chamber.Door("Mechanical door", new Vector3(28, 1.5f, -1));
+		door.GetComponent<TObject>().UseMechanicActivation = true;
 		Bridge("Bridge", new Vector3(22.5f, 3, 6), Vector3.right);
 
 		MapPartAa(Chamber.Switcher("Switcher aa", new Vector3(24, 0, 9.5f)));
@@ -204,12 +206,15 @@ public static class Hall
 		return cube;
 	}
 
-	/// <summary>A funnel pointing up; B sizes its tube with AntiGravityInitialization.</summary>
-	static void Funnel(string name, Vector3 position, bool initialization)
+	/// <summary>A funnel pointing up. One with a switch sizes its tube with AntiGravityInitialization, and the
+	/// switch both activates and inverts it.</summary>
+	static void Funnel(string name, Vector3 position, GameObject inverter)
 	{
+		bool initialization = inverter != null;
 		GameObject funnel = B.Object(name, null, position);
-		TObject t = Element(funnel, TObjectKind.TEnergieTool, false);
+		Element(funnel, TObjectKind.TEnergieTool, false, initialization ? new[] { inverter } : new GameObject[0]);
 		TAntiGravity antiGravity = funnel.AddComponent<TAntiGravity>();
+		if (initialization) antiGravity.InvertingObjects = new[] { inverter };
 		GameObject baseObject = B.Object("Base", funnel.transform, Vector3.zero);
 		B.Renderer(baseObject, "funnel-metal", "antigrav-light");
 		antiGravity.MeshBase = baseObject.transform;
