@@ -385,13 +385,14 @@ namespace UnityEngine
 				if (((Collider)c).attachedRigidbody == this) yield return (Collider)c;
 		}
 
-		/// <summary>From the centre of its first collider along the direction, past its own colliders and triggers.</summary>
+		/// <summary>From the centre of its first collider along the direction, past its own colliders, triggers
+		/// and the layers the host's matrix keeps it from colliding with.</summary>
 		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float distance)
 		{
 			Vector3 origin = transform.position;
 			foreach (Collider c in OwnColliders()) { origin = c.WorldBounds().center; break; }
 			List<Collider> own = new List<Collider>(OwnColliders());
-			return Physics.Cast(origin, direction.normalized, distance, -1, c => !c.isTrigger && !own.Contains(c), out hitInfo);
+			return Physics.Cast(origin, direction.normalized, distance, -1, c => !c.isTrigger && !own.Contains(c) && !Physics.LayersIgnored(gameObject.layer, c.gameObject.layer), out hitInfo);
 		}
 
 		internal void Step(float dt)
@@ -452,8 +453,10 @@ namespace UnityEngine
 
 		internal static bool Ignored(Collider a, Collider b)
 		{
-			return s_IgnoredPairs.Contains(Key(a, b)) || (s_LayerMatrix[a.gameObject.layer & 31] & (1 << (b.gameObject.layer & 31))) != 0;
+			return s_IgnoredPairs.Contains(Key(a, b)) || LayersIgnored(a.gameObject.layer, b.gameObject.layer);
 		}
+
+		internal static bool LayersIgnored(int a, int b) { return (s_LayerMatrix[a & 31] & (1 << (b & 31))) != 0; }
 
 		static IEnumerable<Collider> Live()
 		{
