@@ -9,6 +9,8 @@ public static class Build
 		GameObject go = new GameObject(name, components);
 		if (parent != null) go.transform.parent = parent;
 		go.transform.localPosition = localPosition;
+		go.transform.localRotation = Quaternion.identity;
+		go.transform.localScale = Vector3.one;
 		return go;
 	}
 

@@ -9,6 +9,7 @@ using UnityEngine;
 public static class Chamber
 {
 	public const int Default = 0, Zones = 2, Shadow = 4, Portalable = 8, Clone = 9, Player = 10, Movable = 11;
+	public const int Funnel = 12, HardLight = 13, PortalCheckLayer = 14;
 	public const int Scanner1 = 15, Scanner2 = 16, Transparency = 18, LaserGlass = 21, AntiGravity = 22;
 	public const int ShotFailLayers = (1 << Default) | (1 << Clone) | (1 << Movable);
 
@@ -18,6 +19,10 @@ public static class Chamber
 	{
 		// Portal shadows are for rays only; nothing collides with them.
 		for (int i = 0; i < 32; i++) Physics.IgnoreLayerCollision(Shadow, i, true);
+		// A portal may be placed where a funnel or a bridge ends: the check does not meet them.
+		Physics.IgnoreLayerCollision(PortalCheckLayer, Funnel, true);
+		Physics.IgnoreLayerCollision(PortalCheckLayer, AntiGravity, true);
+		Physics.IgnoreLayerCollision(PortalCheckLayer, HardLight, true);
 		s_Portal1 = Portal("Portal1");
 		s_Portal2 = Portal("Portal2");
 		s_HitWaveIn = HitWave("Hit wave in");
@@ -202,7 +207,7 @@ public static class Chamber
 	{
 		return Host.Asset(() =>
 		{
-			GameObject check = global::Build.Box("Portal check", null, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), Zones, true);
+			GameObject check = global::Build.Box("Portal check", null, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), PortalCheckLayer, true);
 			Rigidbody body = check.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			body.useGravity = false;

@@ -27,7 +27,11 @@ public static class Hall
 		GameObject liftButton = Chamber.FloorButton("Lift button", new Vector3(31.5f, 0, -3));
 		Platform("Lift", new Vector3(33, 0.1f, -3), new Vector3(33, 2, -3), liftButton);
 		GameObject dispenserSwitch = Chamber.Switcher("Dispenser switch", new Vector3(36, 0, -9.5f));
-		Dispenser("Dispenser", new Vector3(37, 3, -7), dispenserSwitch);
+		Host.RegisterResource("FirstOrderGenerated/pfbCompanionCube", GeneratedCube("Companion cube", false));
+		Host.RegisterResource("FirstOrderGenerated/pfbLaserCube", GeneratedCube("Laser cube", true));
+		// One dispenser replaces its cube when switched, the other makes a new one when its cube is fizzled.
+		Dispenser("Dispenser", new Vector3(37, 3, -7), dispenserSwitch).DestroyOnGenerateNew = true;
+		Dispenser("Dispenser B", new Vector3(40, 3, -8), null).GenerateAutomaticallyOnDestroy = true;
 		Fizzler("Fizzler", new Vector3(39.5f, 1.5f, -4), false);
 		Fizzler("Deadly fizzler", new Vector3(40.5f, 1.5f, 8), true);
 
@@ -119,12 +123,10 @@ public static class Hall
 		});
 	}
 
-	static void Dispenser(string name, Vector3 position, GameObject activation)
+	static TCubeGenerator Dispenser(string name, Vector3 position, GameObject activation)
 	{
-		Host.RegisterResource("FirstOrderGenerated/pfbCompanionCube", GeneratedCube("Companion cube", false));
-		Host.RegisterResource("FirstOrderGenerated/pfbLaserCube", GeneratedCube("Laser cube", true));
 		GameObject dispenser = B.Object(name, null, position);
-		Element(dispenser, TObjectKind.TCubeGenerator, false, activation);
+		Element(dispenser, TObjectKind.TCubeGenerator, false, activation == null ? new GameObject[0] : new[] { activation });
 		B.Animation(dispenser, "opening", 0.5f, "closing", 0.5f);
 		TCubeGenerator generator = dispenser.AddComponent<TCubeGenerator>();
 		GameObject baseObject = B.Object("Base", dispenser.transform, Vector3.zero);
@@ -132,8 +134,7 @@ public static class Hall
 		generator.Base = baseObject.transform;
 		generator.GenerateObjectKind = TObjectKind.TCube;
 		generator.GenerateAutomaticallyOnStart = true;
-		generator.GenerateAutomaticallyOnDestroy = true;
-		generator.DestroyOnGenerateNew = true;
+		return generator;
 	}
 
 	static void Fizzler(string name, Vector3 position, bool deadly)
@@ -233,7 +234,7 @@ public static class Hall
 		GameObject tube = B.Object("Tube", parts, Vector3.zero);
 		B.Renderer(tube, "funnel-stream");
 		antiGravity.Tube = tube;
-		GameObject zone = B.Box("Zone", parts, Vector3.zero, new Vector3(2, 2, 2), 12, true);
+		GameObject zone = B.Box("Zone", parts, Vector3.zero, new Vector3(2, 2, 2), Chamber.Funnel, true);
 		zone.AddComponent<TAntiGravityBeamProperties>();
 	}
 
@@ -251,7 +252,7 @@ public static class Hall
 		ray.AddComponent<IndustrialPerFrameRaycast>().Layers = Surfaces;
 		ray.AddComponent<THardLightBeam>();
 		// The bridge is thin across the beam's local x, which stands vertical here.
-		B.Box("Platform", ray.transform, Vector3.zero, new Vector3(0.1f, 1, 2), Default, false);
+		B.Box("Platform", ray.transform, Vector3.zero, new Vector3(0.1f, 1, 2), Chamber.HardLight, false);
 		B.Renderer(B.Object("Visible", ray.transform, Vector3.zero), "hard-light");
 	}
 

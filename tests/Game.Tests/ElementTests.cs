@@ -267,4 +267,228 @@ public class ElementTests
 		Host.Seconds(2.5f);
 		Assert.Equal(0.1f, lift.position.y, 2);
 	}
+
+	static GameObject[] Generated(string dispenserName)
+	{
+		Vector3 at = Find(dispenserName).transform.position;
+		return Host.All<DestroyObject>().Select(d => d.gameObject).Where(g => Mathf.Abs(g.transform.position.x - at.x) < 1 && Mathf.Abs(g.transform.position.z - at.z) < 1).ToArray();
+	}
+
+	[Fact]
+	public void J21_DispenserMakesQueuesAndReplacesCubesAndFizzlersDissolveThemAndClearPortals()
+	{
+		Open();
+		GameObject first = Generated("Dispenser").Single();
+		Assert.StartsWith("Companion cube(Clone)_", first.name);
+		Host.Seconds(0.6f);
+		Assert.True(Find("Dispenser").animation.IsPlaying("opening"));
+		// Switched while still busy with the first: the request waits, then the old cube is tagged away.
+		Find("Dispenser switch").SendMessage("Press");
+		Host.Frame();
+		Assert.Single(Generated("Dispenser"));
+		Host.Seconds(1.5f);
+		Assert.Equal("Deleted", first.tag);
+		GameObject second = Generated("Dispenser").Single(g => g != first);
+		Host.Seconds(0.5f);
+		Assert.True(first.transform.localScale.x < 0.5f);
+		Host.Seconds(0.6f);
+		Assert.False(first);
+
+		// A fizzled cube of dispenser B dissolves and B makes a new one.
+		GameObject fromB = Generated("Dispenser B").Single();
+		fromB.transform.position = Find("Fizzler").transform.position;
+		Host.Seconds(0.2f);
+		Assert.Equal("Deleted", fromB.tag);
+		Host.Seconds(1.2f);
+		Assert.False(fromB);
+		Host.Seconds(2.6f);
+		Assert.Single(Generated("Dispenser B"));
+
+		// The player walking through clears both portals; the deadly one reloads the level.
+		Place(new Vector3(-5.5f, 0.9f, 0.5f));
+		Assert.True(Pcc.portal1isON);
+		Place(new Vector3(38, 0.9f, -4));
+		WalkTo(new Vector3(41, 0.9f, -4));
+		Assert.False(Pcc.portal1isON);
+		GameObject player = Play.Player;
+		Place(new Vector3(40.5f, 0.9f, 8));
+		Host.Frames(2);
+		Assert.NotEqual(player, Play.Player);
+	}
+
+	static void LaserCubeAt(Vector3 position, Vector3 sendTo)
+	{
+		GameObject cube = Find("Laser cube");
+		cube.rigidbody.isKinematic = true;
+		cube.transform.position = position;
+		cube.transform.rotation = Quaternion.FromToRotation(Vector3.up, sendTo);
+	}
+
+	[Fact]
+	public void J22_LaserLightsItsAcceptorAndALaserCubeSendsTheBeamOn()
+	{
+		Open();
+		LineRenderer line = Find("Laser/LaserBeam").GetComponent<LineRenderer>();
+		// From x 22.5 to the acceptor's face at 41.2, drawn 0.1 further.
+		Assert.Equal(18.8f, Host.LinePosition(line, 1).y, 2);
+		TObject acceptor = Element("Laser acceptor");
+		Assert.True(acceptor.Active);
+		Assert.Equal(Green, Light("Laser acceptor", "Lamp", "Lightening-Material").color);
+
+		Place(new Vector3(30, 0.9f, 2));
+		Assert.True(Host.LinePosition(line, 1).y < 8f);
+		Assert.False(acceptor.Active);
+
+		Place(new Vector3(30, 0.9f, -3));
+		LaserCubeAt(new Vector3(30, 1.5f, 2), Vector3.forward);
+		Host.Seconds(0.3f);
+		Assert.True(Element("Laser acceptor north").Active);
+		Assert.False(acceptor.Active);
+		TLaserBeam sent = Find("Laser cube").GetComponentInChildren<TLaserBeam>();
+		Assert.Equal(1, sent.StartType);
+	}
+
+	/// <summary>The player with the gun, standing in the hall.</summary>
+	static void GunInHall(Vector3 position)
+	{
+		Game.Open(Game.FirstChamber);
+		Host.Seconds(1.2f);
+		Play.Hold(KeyCode.W, 1.2f);
+		Host.Seconds(1.5f);
+		Play.Face(new Vector3(0, 1.4f, 10));
+		Play.Click(0);
+		Host.Seconds(0.6f);
+		Place(position);
+	}
+
+	static void ShootPortal1(Vector3 at)
+	{
+		Play.Face(at);
+		Play.Click(1);
+		Host.Seconds(0.8f);
+		Assert.True(Pcc.portal1isON && Pcc.portal2isON && Pcc.Collision1isON && Pcc.Collision2isON);
+	}
+
+	[Fact]
+	public void J22_LaserBeamIntoAPortalComesOutOfTheOther()
+	{
+		GunInHall(new Vector3(34, 0.9f, -2));
+		ShootPortal1(new Vector3(42, 1.5f, -2));
+		LaserCubeAt(new Vector3(30, 1.5f, 2), Pcc.portal1.position - new Vector3(30, 1.5f, 2));
+		Host.Seconds(0.5f);
+		TLaserBeam through = Host.All<TLaserBeam>().Single(b => b.StartType == 0);
+		Assert.True((through.transform.position - Pcc.portal2.position).magnitude < 1f);
+		Assert.True(Host.LinePosition(through.GetComponent<LineRenderer>(), 1).y > 1f);
+	}
+
+	[Fact]
+	public void J23_FunnelsSizeTheirTubeFloatThePlayerAndACubeAndFlipWithTheirInverter()
+	{
+		Open();
+		// From the floor to the ceiling 8 above.
+		Assert.Equal(4f, Find("Funnel/Ray/Tube").transform.localScale.y, 2);
+		Assert.Equal(4f, Find("Funnel/Ray/Zone").transform.localPosition.y, 1);
+		Assert.Equal(4f, Find("Funnel B/Ray/PartOriginal/Tube").transform.localScale.y, 2);
+
+		Place(new Vector3(34, 0.9f, 4));
+		WalkTo(new Vector3(36, 0.9f, 4));
+		Host.Seconds(1f);
+		float y = Play.Player.transform.position.y;
+		Assert.True(y > 1.5f, "at " + Play.Player.transform.position);
+		Host.Seconds(0.5f);
+		Assert.True(Play.Player.transform.position.y > y);
+		Play.Hold(KeyCode.S, 1.5f);
+		Host.Seconds(1.5f);
+		Assert.Equal(0.9f, Play.Player.transform.position.y, 1);
+
+		GameObject cube = Find("Cube");
+		cube.transform.position = new Vector3(36, 0.5f, 4);
+		Host.Seconds(1f);
+		Assert.True(cube.rigidbody.velocity.y > 0.5f && cube.transform.position.y > 1f);
+
+		Assert.False(Find("Funnel B").GetComponent<TAntiGravity>().Invert);
+		Find("Funnel switch").SendMessage("Press");
+		Host.Frame();
+		Assert.True(Find("Funnel B").GetComponent<TAntiGravity>().Invert);
+	}
+
+	[Fact]
+	public void J23_FunnelIntoAPortalContinuesOutOfTheOther()
+	{
+		GunInHall(new Vector3(36, 0.9f, 1));
+		ShootPortal1(new Vector3(36, 8, 4));
+		Host.Seconds(0.5f);
+		TAntiGravityBeam through = Host.All<TAntiGravityBeam>().Single(b => b.StartType == 0);
+		Assert.True((through.transform.position - Pcc.portal2.position).magnitude < 1f);
+		Assert.True(through.transform.Find("Tube").localScale.y > 1f);
+	}
+
+	[Fact]
+	public void J24_BridgeStretchesToTheFirstWallAndOnThroughAPortal()
+	{
+		GunInHall(new Vector3(36, 0.9f, 6));
+		Transform platform = Find("Bridge/Ray/Platform").transform;
+		// From x 22.5 to the east wall at 42.
+		Assert.Equal(19.51f, platform.localScale.y, 2);
+		Assert.Equal(9.75f, platform.localPosition.y, 2);
+		ShootPortal1(new Vector3(42, 3, 6));
+		Host.Seconds(0.5f);
+		THardLightBeam through = Host.All<THardLightBeam>().Single(b => b.StartType == 0);
+		Assert.True((through.transform.position - Pcc.portal2.position).magnitude < 1f);
+		Assert.True(through.transform.Find("Platform").localScale.y > 1f);
+	}
+
+	[Fact]
+	public void J26_MapPartsTurnAndLowerOnTheirSwitchesAndClearThePortals()
+	{
+		Open();
+		Place(new Vector3(-5.5f, 0.9f, 0.5f));
+		Assert.True(Pcc.portal1isON);
+		Find("Switcher aa").SendMessage("Press");
+		Host.Seconds(0.1f);
+		Assert.False(Pcc.portal1isON);
+		Host.Seconds(2f);
+		Assert.Equal(90f, Find("Turning panel aa").transform.eulerAngles.x, 1);
+		Host.Seconds(0.6f);
+		Find("Switcher aa").SendMessage("Press");
+		Host.Seconds(2.1f);
+		Assert.Equal(0f, Find("Lowering panel aa").transform.position.y, 2);
+
+		Find("Switcher ab").SendMessage("Press");
+		Host.Seconds(2.1f);
+		Assert.Equal(45f, Find("Turning panel ab").transform.eulerAngles.z, 1);
+
+		Transform turning = Find("Turning panel rotating").transform;
+		Find("Switcher rotate").SendMessage("Press");
+		Host.Seconds(0.5f);
+		Quaternion during = turning.rotation;
+		Host.Seconds(0.5f);
+		Assert.NotEqual(during, turning.rotation);
+		Host.Seconds(1.5f);
+		Quaternion after = turning.rotation;
+		Host.Seconds(0.5f);
+		Assert.Equal(after, turning.rotation);
+	}
+
+	[Fact]
+	public void J27_ExitFadesInSavesTheLevelAndLoadsTheNextOnce()
+	{
+		Game.Open(Game.FirstChamber);
+		FadeInOut fade = Find("Player/PlayerEyes").GetComponent<FadeInOut>();
+		Host.Seconds(0.5f);
+		Assert.True(fade.Alpha < 1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
+		Host.Seconds(0.5f);
+		Assert.Equal(0f, fade.Alpha);
+
+		Place(new Vector3(0, 0.9f, -7));
+		WalkTo(new Vector3(0, 0.9f, -8.5f));
+		Assert.True(fade.Alpha > 0f);
+		Assert.Equal(Game.FirstChamber, Application.loadedLevel);
+		Host.Seconds(0.6f);
+		Assert.Equal(1, PlayerPrefs.GetInt("Level2_Opened"));
+		Assert.Equal(Game.FirstChamber + 1, Application.loadedLevel);
+		Host.Seconds(2f);
+		Assert.Equal(Game.FirstChamber + 1, Application.loadedLevel);
+	}
 }
