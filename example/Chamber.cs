@@ -37,6 +37,9 @@ public static class Chamber
 		GameObject exit = global::Build.Box("Exit", null, new Vector3(0, 1, -8.5f), new Vector3(2, 2, 1), Default, true);
 		exit.AddComponent<NextLevel>();
 		Tips(player);
+		GameObject minimap = global::Build.Object("Minimap", null, new Vector3(0, 30, 0), typeof(Camera));
+		minimap.transform.rotation = Quaternion.Euler(90, 0, 0);
+		minimap.AddComponent<minimap>().maskTexture = new Texture2D(256, 256) { name = "minimap-mask" };
 		GameObject panelA = PredefinedPanel("Predefined panel A", new Vector3(-9.85f, 1.6f, 0.5f));
 		GameObject panelB = PredefinedPanel("Predefined panel B", new Vector3(-9.85f, 1.6f, 8f));
 		global::Build.Box("Predefined trigger", null, new Vector3(-5.5f, 1, 0.5f), new Vector3(1.5f, 2, 1.5f), Default, true)
@@ -192,7 +195,9 @@ public static class Chamber
 			GameObject active = global::Build.Object("Active", image.transform, Vector3.zero);
 			global::Build.Renderer(active, "portal-view");
 			active.AddComponent<PortalView>();
-			global::Build.Box("Transparency", image.transform, new Vector3(0, 0.3f, 0), new Vector3(1.3f, 0.6f, 2.4f), Transparency, true).AddComponent<TransparencyCotroller>();
+			GameObject transparency = global::Build.Box("Transparency", image.transform, Vector3.zero, new Vector3(1.3f, 0.6f, 2.4f), Transparency, true);
+			((BoxCollider)transparency.collider).center = new Vector3(0, 0.3f, 0);
+			transparency.AddComponent<TransparencyCotroller>();
 			GameObject surface = global::Build.Object("Surface", t, Vector3.zero);
 			global::Build.Renderer(surface, "portal-glow");
 			surface.AddComponent<PortalAppear>();
@@ -287,6 +292,9 @@ public static class Chamber
 		GameObject stand = global::Build.Box("Gun pickup", null, position + new Vector3(0, 1, 0), new Vector3(1, 2, 1), Default, true);
 		GunPickup pickup = stand.AddComponent<GunPickup>();
 		pickup.GunModel = global::Build.Object("Gun on stand", stand.transform, Vector3.zero);
+		global::Build.Renderer(pickup.GunModel, "gun-chrome");
+		pickup.GunModel.AddComponent<RotateObject>();
+		pickup.GunModel.AddComponent<RenderCubeMapOnce>();
 		pickup.AllowGreen = true;
 		pickup.AllowRed = true;
 	}
@@ -303,6 +311,7 @@ public static class Chamber
 		cube.AddComponent<ShakeObject>();
 		cube.AddComponent<SpeedLimiter>();
 		cube.AddComponent<CubeIcon>();
+		global::Build.Box("Keeper", cube.transform, Vector3.zero, new Vector3(0.55f, 0.55f, 0.55f), Zones, true).AddComponent<ObjectKeeper>();
 		return cube;
 	}
 

@@ -65,7 +65,9 @@ public static class FrontEnd
 	/// <summary>After the last chamber: a click opens the studio site, Tab goes back to the menu.</summary>
 	public static void Finish()
 	{
-		MainCamera(new Vector3(0, 0, -10)).GetComponent<FadeInOut>().Alpha = 0f;
+		GameObject cam = MainCamera(new Vector3(0, 0, -10));
+		cam.GetComponent<FadeInOut>().Alpha = 0f;
+		cam.AddComponent<MouseProjectileSpawner>();
 		GameObject title = Build.Box("Finish title", null, Vector3.zero, new Vector3(8, 4, 1), 0, false);
 		title.AddComponent<FinishTitle>();
 	}

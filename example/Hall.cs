@@ -118,7 +118,7 @@ public static class Hall
 			destroy.CubeType = laser ? TObjectKind.TLaserCube : TObjectKind.TCube;
 			destroy.DestroyingSparks = Host.Asset(() => new GameObject("Fizzle sparks", typeof(ParticleEmitter)));
 			destroy.DestroyingMinSparks = Host.Asset(() => new GameObject("Fizzle small sparks", typeof(ParticleEmitter)));
-			destroy.DestroyingLight = Host.Asset(() => new GameObject("Fizzle light", typeof(Light)));
+			destroy.DestroyingLight = Host.Asset(() => new GameObject("Fizzle light", typeof(Light), typeof(LensFlare), typeof(LightController)));
 			return cube;
 		});
 	}
@@ -141,6 +141,9 @@ public static class Hall
 	{
 		GameObject fizzler = B.Box(name, null, position, new Vector3(0.2f, 3, 3), Zones, true);
 		fizzler.AddComponent<Reset_DestroyerScript>().DestroyUser = deadly;
+		GameObject field = B.Object("Field", fizzler.transform, Vector3.zero);
+		B.Renderer(field, "fizzler-field");
+		field.AddComponent<SpriteAnimation>();
 	}
 
 	static GameObject Beam(string name, Transform parent, Vector3 direction)
@@ -163,6 +166,7 @@ public static class Hall
 		TLaserBeam laserBeam = beam.AddComponent<TLaserBeam>();
 		laserBeam.pointer = B.Object("Pointer", beam.transform, Vector3.zero);
 		B.Renderer(laserBeam.pointer, "laser-pointer");
+		laserBeam.pointer.AddComponent<SpriteFBAnimation>();
 		laserBeam.sparks = B.Object("Sparks", beam.transform, Vector3.zero, typeof(ParticleEmitter));
 		GameObject mesh = B.Object("Mesh", laser.transform, Vector3.zero);
 		B.Renderer(B.Object("LazerGen", mesh.transform, Vector3.zero), "laser-metal", "Lightening-Material");
@@ -233,6 +237,7 @@ public static class Hall
 		else ray.AddComponent<TAntiGravityBeam>();
 		GameObject tube = B.Object("Tube", parts, Vector3.zero);
 		B.Renderer(tube, "funnel-stream");
+		tube.AddComponent<MovingNoiseTexture>();
 		antiGravity.Tube = tube;
 		GameObject zone = B.Box("Zone", parts, Vector3.zero, new Vector3(2, 2, 2), Chamber.Funnel, true);
 		zone.AddComponent<TAntiGravityBeamProperties>();
