@@ -63,7 +63,7 @@ public class ElementTests
 	[Fact]
 	public void J15_ElementsFollowTheirActivationEnablingAndDeactivationArrays()
 	{
-		GameObject a = null, b = null, both = null, once = null, enabled = null, stopped = null, toggle = null;
+		GameObject a = null, b = null, both = null, once = null, enabled = null, stopped = null, toggle = null, enabledOnce = null;
 		TestScene.Open(() =>
 		{
 			a = NewTObject("A", true);
@@ -79,6 +79,9 @@ public class ElementTests
 			stopped.GetComponent<TObject>().DeactivationObjects = new[] { b };
 			toggle = NewTObject("Toggle", true);
 			toggle.GetComponent<TObject>().ActiveSwitcher = true;
+			enabledOnce = NewTObject("Enabled once by B", false);
+			enabledOnce.GetComponent<TObject>().EnabelingObjects = new[] { b };
+			enabledOnce.GetComponent<TObject>().Enable = false;
 		});
 		Host.Frame();
 		Mechanics(a, true);
@@ -95,6 +98,7 @@ public class ElementTests
 		Assert.True(once.GetComponent<TObject>().Active);
 		Mechanics(b, false);
 		Assert.False(enabled.GetComponent<TObject>().Enable);
+		Assert.True(enabledOnce.GetComponent<TObject>().Enable);
 
 		// A switcher flips on every update made while its mechanics are on.
 		Mechanics(toggle, true);
@@ -332,7 +336,9 @@ public class ElementTests
 		// From x 22.5 to the acceptor's face at 41.2, drawn 0.1 further.
 		Assert.Equal(18.8f, Host.LinePosition(line, 1).y, 2);
 		TObject acceptor = Element("Laser acceptor");
+		TLaserBeam beam = Find("Laser/LaserBeam").GetComponent<TLaserBeam>();
 		Assert.True(acceptor.Active);
+		Assert.Equal(2, beam.EndType);
 		Assert.Equal(Green, Light("Laser acceptor", "Lamp", "Lightening-Material").color);
 
 		Place(new Vector3(30, 0.9f, 2));
@@ -344,8 +350,12 @@ public class ElementTests
 		Host.Seconds(0.3f);
 		Assert.True(Element("Laser acceptor north").Active);
 		Assert.False(acceptor.Active);
+		Assert.Equal(1, beam.EndType);
+		// The copy sent on keeps the public references, mapped onto its own parts, and starts as reflected.
 		TLaserBeam sent = Find("Laser cube").GetComponentInChildren<TLaserBeam>();
 		Assert.Equal(1, sent.StartType);
+		Assert.Equal(sent.transform, sent.pointer.transform.parent);
+		Assert.Equal(sent.gameObject, beam.Child);
 	}
 
 	/// <summary>The player with the gun, standing in the hall.</summary>
@@ -376,6 +386,7 @@ public class ElementTests
 		ShootPortal1(new Vector3(42, 1.5f, -2));
 		LaserCubeAt(new Vector3(30, 1.5f, 2), Pcc.portal1.position - new Vector3(30, 1.5f, 2));
 		Host.Seconds(0.5f);
+		Assert.Equal(0, Find("Laser cube").GetComponentInChildren<TLaserBeam>().EndType);
 		TLaserBeam through = Host.All<TLaserBeam>().Single(b => b.StartType == 0);
 		Assert.True((through.transform.position - Pcc.portal2.position).magnitude < 1f);
 		Assert.True(Host.LinePosition(through.GetComponent<LineRenderer>(), 1).y > 1f);

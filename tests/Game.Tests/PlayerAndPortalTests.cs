@@ -66,6 +66,11 @@ public class PlayerAndPortalTests
 		Play.Tap(KeyCode.Q);
 		Assert.Equal(1f, Time.timeScale);
 
+		// A wall stops the player.
+		Play.Face(new Vector3(-10, 0.9f, player.transform.position.z));
+		Play.Hold(KeyCode.W, 4.5f);
+		Assert.Equal(-10f + 0.3f, player.transform.position.x, 2);
+
 		Play.Tap(KeyCode.P);
 		Assert.Equal(Game.FirstChamber, Application.loadedLevel);
 		Assert.NotEqual(player, Play.Player);
@@ -135,6 +140,13 @@ public class PlayerAndPortalTests
 		Shoot(1, new Vector3(-9.8f, 2.5f, 4));
 		Assert.Equal(before, Pcc.portal1);
 		Assert.Contains(Host.All<AudioSource>(), a => a.clip && a.clip.name == "portal-invalid-surface");
+
+		// A cube in front of the portal-able wall makes the shot fail there.
+		GameObject cube = GameObject.Find("Cube");
+		cube.rigidbody.isKinematic = true;
+		cube.transform.position = new Vector3(8, 1.4f, 4);
+		Shoot(1, new Vector3(10, 1.4f, 4));
+		Assert.Equal(before, Pcc.portal1);
 	}
 
 	[Fact]
