@@ -52,6 +52,22 @@ public static class Play
 		if (Mathf.Abs(down - current) > 0.01f) Pitch(current - down);
 	}
 
+	/// <summary>Turns to a point and walks until it is within reach (flat distance).</summary>
+	public static void WalkTo(Vector3 point, float within = 0.2f)
+	{
+		Face(point);
+		Host.Press(KeyCode.W);
+		for (int i = 0; i < 400; i++)
+		{
+			Vector3 d = point - Player.transform.position;
+			d.y = 0;
+			if (d.magnitude < within) break;
+			Host.Frame();
+		}
+		Host.Release(KeyCode.W);
+		Host.Seconds(0.5f);
+	}
+
 	static float Factor(float speed)
 	{
 		FpsWalker w = Walker;

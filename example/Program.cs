@@ -29,44 +29,64 @@ public static class Program
 		Console.WriteLine(step + ": player at " + p.transform.position + " facing " + p.transform.forward + ", grounded " + p.GetComponent<CharacterController>().isGrounded);
 	}
 
+	static PortalColisionController Portals { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
+
 	static void ChamberRun()
 	{
 		Host.Seconds(1.2f);
 		Report("Standing");
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
-		Report("Walked to the gun");
+		Play.WalkTo(new Vector3(0, 0.9f, 1.6f));
+		Report("Walked into the gun pickup");
 		Console.WriteLine("  gun allowed: green " + Play.Walker.AllowGreenPortal + ", red " + Play.Walker.AllowRedPortal);
-		Play.Face(new Vector3(10, 1.5f, 1));
-		Report("Faced the east wall");
+		Host.Seconds(1f);
+
+		Play.Face(new Vector3(10, 1.4f, 1));
 		Play.Click(1);
-		Host.Seconds(0.5f);
-		PortalColisionController pcc = GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>();
-		Console.WriteLine("  portal 1: " + (pcc.portal1 ? pcc.portal1.position.ToString() : "none"));
-		Play.Face(new Vector3(0, 1.5f, 10));
-		Report("Faced the north wall");
+		Host.Seconds(0.6f);
+		Console.WriteLine("Shot portal 1 at the east wall: " + Portals.portal1.position + ", facing " + Portals.portal1.up);
+		Play.Face(new Vector3(0, 1.4f, 10));
 		Play.Click(0);
-		Host.Seconds(0.5f);
-		Console.WriteLine("  portal 2: " + (pcc.portal2 ? pcc.portal2.position.ToString() : "none") + " on " + pcc.portal1isON + pcc.portal2isON + " collision " + pcc.Collision1isON + pcc.Collision2isON);
-		Play.Face(pcc.portal1.position);
-		Report("Faced portal 1");
+		Host.Seconds(0.6f);
+		Console.WriteLine("Shot portal 2 at the north wall: " + Portals.portal2.position + ", facing " + Portals.portal2.up + "; both open " + (Portals.portal1isON && Portals.portal2isON) + ", scanners on " + (Portals.Collision1isON && Portals.Collision2isON));
+
+		Play.Face(Portals.portal1.position);
 		Host.Press(KeyCode.W);
-		for (int i = 0; i < 250 && Play.Player.transform.position.z < 8; i++)
-		{
-			Host.Frame();
-			if (i % 10 == 0) Console.WriteLine("   " + i + " " + Play.Player.transform.position + " v " + Play.Walker.Velocity + " tag " + Play.Player.tag + " mfs " + (Play.Player.GetComponent("ModifiedFpsScript") != null));
-		}
+		for (int i = 0; i < 300 && Play.Player.transform.position.z < 5; i++) Host.Frame();
+		Report("Walked into portal 1 and came out of portal 2");
+		Console.WriteLine("  velocity " + Play.Walker.Velocity + " (was along +x into portal 1)");
+		Host.Seconds(0.5f);
 		Host.Release(KeyCode.W);
-		Report("Walked into portal 1");
+
+		GameObject cube = GameObject.Find("Cube");
+		Play.WalkTo(cube.transform.position, 1.4f);
+		Play.Face(cube.transform.position);
+		Play.Tap(KeyCode.E);
+		Host.Seconds(0.3f);
+		Console.WriteLine("Picked up the cube: held " + cube.GetComponent<DragObject>().IsHolderAssigned() + " at " + cube.transform.position);
+		GameObject button = GameObject.Find("Floor button");
+		Play.WalkTo(button.transform.position, 1.3f);
+		Play.Face(button.transform.position);
+		Play.Tap(KeyCode.E);
+		Host.Seconds(1f);
+		Console.WriteLine("Dropped it on the button: cube at " + cube.transform.position + ", button active " + button.GetComponent<TObject>().Active + ", door open " + (GameObject.Find("Door/Left leaf").transform.localPosition.y > 0.9f));
+
+		Play.WalkTo(new Vector3(0, 0.9f, -4.5f));
+		Play.WalkTo(new Vector3(0, 0.9f, -7.5f));
+		Report("Went through the door");
+		Host.Press(KeyCode.W);
+		for (int i = 0; i < 200 && Application.loadedLevel == Game.FirstChamber; i++) Host.Frame();
+		Host.Release(KeyCode.W);
+		Console.WriteLine("Entered the exit: level " + Application.loadedLevel + " (" + Application.loadedLevelName + ") loaded; saved CurrentLevel " + PlayerPrefs.GetInt("CurrentLevel") + ", Level2_Opened " + PlayerPrefs.GetInt("Level2_Opened"));
 	}
 
 	static void FrontEndRun()
 	{
 		Console.WriteLine("Logo: level " + Application.loadedLevel);
 		Host.Seconds(9.5f);
-		Console.WriteLine("Logo played through, now level " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
+		Console.WriteLine("Logo played through; the loading screen found every level streamed; now level " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
 		Host.Frames(2);
-		Console.WriteLine("Loading screen passed, now level " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
+		GameObject.Find("1").SendMessage("OnClick");
 		Host.Frames(2);
+		Console.WriteLine("Menu: clicked level 1; still level " + Application.loadedLevel + ": loading only works on the web hosts the game allows, and this page is a local file (" + Application.absoluteURL + ")");
 	}
 }

@@ -29,20 +29,7 @@ public class ElementTests
 		Host.Seconds(0.3f);
 	}
 
-	static void WalkTo(Vector3 point)
-	{
-		Play.Face(point);
-		Host.Press(KeyCode.W);
-		for (int i = 0; i < 300; i++)
-		{
-			Vector3 d = point - Play.Player.transform.position;
-			d.y = 0;
-			if (d.magnitude < 0.2f) break;
-			Host.Frame();
-		}
-		Host.Release(KeyCode.W);
-		Host.Seconds(0.5f);
-	}
+	static void WalkTo(Vector3 point) { Play.WalkTo(point); }
 
 	static GameObject NewTObject(string name, bool mechanical, params GameObject[] activation)
 	{
