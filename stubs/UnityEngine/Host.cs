@@ -125,7 +125,6 @@ namespace UnityEngine
 		public static T[] All<T>() where T : Component { return new List<T>(World.SceneComponents<T>()).ToArray(); }
 
 		public static Vector3 LinePosition(LineRenderer line, int index) { return line.m_Positions[index]; }
-		public static float LineWidth(LineRenderer line) { return line.m_StartWidth; }
 
 		/// <summary>The cubemap faces cameras rendered into a texture, one bit each.</summary>
 		public static int RenderedFaces(RenderTexture texture) { return texture.m_RenderedFaces; }

@@ -15,7 +15,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 
@@ -53,7 +53,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { World.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
 
-		public static Object Instantiate(Object original) { return World.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Instantiate(original, position, rotation); }
 	}
 

@@ -38,6 +38,7 @@ namespace UnityEngine
 			name = shader.name;
 		}
 
+		/// <summary>Host-side: a material of the scene's assets.</summary>
 		public Material(Shader shader) { this.shader = shader; name = shader.name; }
 
 		internal Material(Material source)
@@ -73,6 +74,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		/// <summary>Host-side: a blank texture of the scene's assets.</summary>
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
@@ -265,15 +267,15 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
+		internal static void Log(object message) { Console.WriteLine(message); }
 
-		public static void LogError(object message)
+		internal static void LogError(object message)
 		{
 			Host.s_Errors.Add(message == null ? "null" : message.ToString());
 			Console.Error.WriteLine("Error: " + message);
 		}
 
-		public static void LogException(Exception exception) { LogError(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
+		internal static void LogException(Exception exception) { LogError(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
 
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}

@@ -188,12 +188,6 @@ namespace UnityEngine
 	{
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
-		public float this[int row, int column]
-		{
-			get { return Get(row, column); }
-			set { Set(row, column, value); }
-		}
-
 		float Get(int r, int c)
 		{
 			switch (r * 4 + c)

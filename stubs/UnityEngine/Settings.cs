@@ -90,7 +90,7 @@ namespace UnityEngine
 			SetResolution(800, 600, false);
 			showCursor = true;
 			lockCursor = false;
-			s_Resolutions = new[] { new Resolution { width = 800, height = 600, refreshRate = 60 } };
+			s_Resolutions = new[] { new Resolution { width = 800, height = 600 } };
 		}
 	}
 
@@ -120,8 +120,7 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { s_Values[key] = value; }
 		public static void SetFloat(string key, float value) { s_Values[key] = value; }
 		public static void SetString(string key, string value) { s_Values[key] = value; }
-		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-		public static void DeleteAll() { s_Values.Clear(); }
+		internal static void DeleteAll() { s_Values.Clear(); }
 	}
 
 	public static class Application
