@@ -83,7 +83,7 @@ public static class Chamber
 		return switcher;
 	}
 
-	static GameObject Wall(string name, Vector3 center, Vector3 size, int layer)
+	public static GameObject Wall(string name, Vector3 center, Vector3 size, int layer)
 	{
 		GameObject wall = global::Build.Box(name, null, center, size, layer, false);
 		global::Build.Renderer(wall, layer == Portalable ? "concrete-white" : "metal-dark");
@@ -315,7 +315,7 @@ public static class Chamber
 		return cube;
 	}
 
-	static TObject Element(GameObject go, TObjectKind kind, bool mechanical, params GameObject[] activation)
+	public static TObject Element(GameObject go, TObjectKind kind, bool mechanical, params GameObject[] activation)
 	{
 		TObject t = go.AddComponent<TObject>();
 		t.Type = kind;

@@ -14,12 +14,12 @@ public static class Hall
 
 	public static void Build()
 	{
-		Wall("Hall floor", new Vector3(32, -0.5f, 0), new Vector3(20, 1, 20), Portalable);
-		Wall("Hall ceiling", new Vector3(32, 8.5f, 0), new Vector3(20, 1, 20), Portalable);
-		Wall("Hall wall west", new Vector3(21.5f, 4, 0), new Vector3(1, 8, 20), Default);
-		Wall("Hall wall east", new Vector3(42.5f, 3, 0), new Vector3(1, 12, 20), Portalable);
-		Wall("Hall wall north", new Vector3(32, 4, 10.5f), new Vector3(20, 8, 1), Default);
-		Wall("Hall wall south", new Vector3(32, 4, -10.5f), new Vector3(20, 8, 1), Default);
+		Chamber.Wall("Hall floor", new Vector3(32, -0.5f, 0), new Vector3(20, 1, 20), Portalable);
+		Chamber.Wall("Hall ceiling", new Vector3(32, 8.5f, 0), new Vector3(20, 1, 20), Portalable);
+		Chamber.Wall("Hall wall west", new Vector3(21.5f, 4, 0), new Vector3(1, 8, 20), Default);
+		Chamber.Wall("Hall wall east", new Vector3(42.5f, 3, 0), new Vector3(1, 12, 20), Portalable);
+		Chamber.Wall("Hall wall north", new Vector3(32, 4, 10.5f), new Vector3(20, 8, 1), Default);
+		Chamber.Wall("Hall wall south", new Vector3(32, 4, -10.5f), new Vector3(20, 8, 1), Default);
 
 		JumpPad("Jump pad", new Vector3(25, 0, -6), true);
 		JumpPad("Jump pad off", new Vector3(25, 0, -2), false);
@@ -51,28 +51,11 @@ public static class Hall
 		MapPartRotating(Chamber.Switcher("Switcher rotate", new Vector3(33, 0, 9.5f)));
 	}
 
-	static GameObject Wall(string name, Vector3 center, Vector3 size, int layer)
-	{
-		GameObject wall = B.Box(name, null, center, size, layer, false);
-		B.Renderer(wall, layer == Portalable ? "concrete-white" : "metal-dark");
-		return wall;
-	}
-
-	static TObject Element(GameObject go, TObjectKind kind, bool mechanical, params GameObject[] activation)
-	{
-		TObject t = go.AddComponent<TObject>();
-		t.Type = kind;
-		t.Name = go.name;
-		t.UseMechanicActivation = mechanical;
-		t.ActivationObjects = activation;
-		return t;
-	}
-
 	/// <summary>Its right is the launch's sideways part: x 0.5 blends halfway to up.</summary>
 	static void JumpPad(string name, Vector3 position, bool active)
 	{
 		GameObject pad = B.Object(name, null, position);
-		Element(pad, TObjectKind.TJumper, false).Active = active;
+		Chamber.Element(pad, TObjectKind.TJumper, false).Active = active;
 		TJumper jumper = pad.AddComponent<TJumper>();
 		GameObject baseObject = B.Object("Base", pad.transform, Vector3.zero);
 		B.Renderer(baseObject, "jumper-metal", "jumper-light");
@@ -91,7 +74,7 @@ public static class Hall
 	{
 		GameObject platform = B.Box(name, null, a, new Vector3(2, 0.2f, 2), Default, false);
 		B.Renderer(platform, "platform");
-		TObject t = Element(platform, TObjectKind.TPlatform, false, button == null ? new GameObject[0] : new[] { button });
+		TObject t = Chamber.Element(platform, TObjectKind.TPlatform, false, button == null ? new GameObject[0] : new[] { button });
 		t.Active = button == null;
 		PlatformMover mover = platform.AddComponent<PlatformMover>();
 		mover.targetA = B.Object(name + " A", null, a, typeof(PlatformTarget)).transform;
@@ -126,7 +109,7 @@ public static class Hall
 	static TCubeGenerator Dispenser(string name, Vector3 position, GameObject activation)
 	{
 		GameObject dispenser = B.Object(name, null, position);
-		Element(dispenser, TObjectKind.TCubeGenerator, false, activation == null ? new GameObject[0] : new[] { activation });
+		Chamber.Element(dispenser, TObjectKind.TCubeGenerator, false, activation == null ? new GameObject[0] : new[] { activation });
 		B.Animation(dispenser, "opening", 0.5f, "closing", 0.5f);
 		TCubeGenerator generator = dispenser.AddComponent<TCubeGenerator>();
 		GameObject baseObject = B.Object("Base", dispenser.transform, Vector3.zero);
@@ -156,7 +139,7 @@ public static class Hall
 	static void Laser(string name, Vector3 position, Vector3 direction)
 	{
 		GameObject laser = B.Object(name, null, position);
-		Element(laser, TObjectKind.TLaser, false).Active = true;
+		Chamber.Element(laser, TObjectKind.TLaser, false).Active = true;
 		laser.AddComponent<LaserIcon>();
 		GameObject beam = Beam("LaserBeam", laser.transform, direction);
 		PerFrameRaycast ray = beam.AddComponent<PerFrameRaycast>();
@@ -179,7 +162,7 @@ public static class Hall
 	{
 		GameObject acceptor = B.Box(name, null, position, new Vector3(0.6f, 0.6f, 0.6f), Default, false);
 		acceptor.transform.rotation = Quaternion.FromToRotation(Vector3.up, facing);
-		Element(acceptor, TObjectKind.TLaserAcceptor, true);
+		Chamber.Element(acceptor, TObjectKind.TLaserAcceptor, true);
 		TLaserAccept accept = acceptor.AddComponent<TLaserAccept>();
 		accept.Lightening = B.Object("Lamp", acceptor.transform, Vector3.zero);
 		B.Renderer(accept.Lightening, "acceptor-metal", "Lightening-Material");
@@ -217,7 +200,7 @@ public static class Hall
 	{
 		bool initialization = inverter != null;
 		GameObject funnel = B.Object(name, null, position);
-		Element(funnel, TObjectKind.TEnergieTool, false, initialization ? new[] { inverter } : new GameObject[0]);
+		Chamber.Element(funnel, TObjectKind.TEnergieTool, false, initialization ? new[] { inverter } : new GameObject[0]);
 		TAntiGravity antiGravity = funnel.AddComponent<TAntiGravity>();
 		if (initialization) antiGravity.InvertingObjects = new[] { inverter };
 		GameObject baseObject = B.Object("Base", funnel.transform, Vector3.zero);
@@ -246,7 +229,7 @@ public static class Hall
 	static void Bridge(string name, Vector3 position, Vector3 direction)
 	{
 		GameObject bridge = B.Object(name, null, position);
-		Element(bridge, TObjectKind.TEnergieTool, false);
+		Chamber.Element(bridge, TObjectKind.TEnergieTool, false);
 		THardLight hardLight = bridge.AddComponent<THardLight>();
 		GameObject baseObject = B.Object("Base", bridge.transform, Vector3.zero);
 		B.Renderer(baseObject, "bridge-metal", "antigrav-light");
@@ -264,13 +247,13 @@ public static class Hall
 	static GameObject MapPart(string name, Vector3 position, GameObject switcher)
 	{
 		GameObject part = B.Object(name, null, position);
-		Element(part, TObjectKind.TPlatform, false, switcher);
+		Chamber.Element(part, TObjectKind.TPlatform, false, switcher);
 		return part;
 	}
 
 	static Transform Panel(string name, Vector3 position)
 	{
-		GameObject panel = Wall(name, position, new Vector3(2, 0.2f, 2), Portalable);
+		GameObject panel = Chamber.Wall(name, position, new Vector3(2, 0.2f, 2), Portalable);
 		return panel.transform;
 	}
 

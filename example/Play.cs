@@ -68,6 +68,29 @@ public static class Play
 		Host.Seconds(0.5f);
 	}
 
+	/// <summary>Walks into the gun pickup and waits for the gun to open.</summary>
+	public static void TakeGun()
+	{
+		WalkTo(GameObject.Find("Gun pickup").transform.position);
+		Host.Seconds(1.5f);
+	}
+
+	/// <summary>Aims at a point and fires: the right button for portal 1, the left for portal 2.</summary>
+	public static void Shoot(int button, Vector3 point)
+	{
+		Face(point);
+		Click(button);
+		Host.Seconds(0.6f);
+	}
+
+	/// <summary>Walks up to an object, looks at it and takes it with E.</summary>
+	public static void PickUp(GameObject thing)
+	{
+		WalkTo(thing.transform.position, 1.4f);
+		Face(thing.transform.position);
+		Tap(KeyCode.E);
+	}
+
 	static float Factor(float speed)
 	{
 		FpsWalker w = Walker;

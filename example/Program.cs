@@ -35,18 +35,13 @@ public static class Program
 	{
 		Host.Seconds(1.2f);
 		Report("Standing");
-		Play.WalkTo(new Vector3(0, 0.9f, 1.6f));
+		Play.TakeGun();
 		Report("Walked into the gun pickup");
 		Console.WriteLine("  gun allowed: green " + Play.Walker.AllowGreenPortal + ", red " + Play.Walker.AllowRedPortal);
-		Host.Seconds(1f);
 
-		Play.Face(new Vector3(10, 1.4f, 1));
-		Play.Click(1);
-		Host.Seconds(0.6f);
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
 		Console.WriteLine("Shot portal 1 at the east wall: " + Portals.portal1.position + ", facing " + Portals.portal1.up);
-		Play.Face(new Vector3(0, 1.4f, 10));
-		Play.Click(0);
-		Host.Seconds(0.6f);
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Console.WriteLine("Shot portal 2 at the north wall: " + Portals.portal2.position + ", facing " + Portals.portal2.up + "; both open " + (Portals.portal1isON && Portals.portal2isON) + ", scanners on " + (Portals.Collision1isON && Portals.Collision2isON));
 
 		Play.Face(Portals.portal1.position);
@@ -58,9 +53,7 @@ public static class Program
 		Host.Release(KeyCode.W);
 
 		GameObject cube = GameObject.Find("Cube");
-		Play.WalkTo(cube.transform.position, 1.4f);
-		Play.Face(cube.transform.position);
-		Play.Tap(KeyCode.E);
+		Play.PickUp(cube);
 		Host.Seconds(0.3f);
 		Console.WriteLine("Picked up the cube: held " + cube.GetComponent<DragObject>().IsHolderAssigned() + " at " + cube.transform.position);
 		GameObject button = GameObject.Find("Floor button");

@@ -124,10 +124,19 @@ namespace UnityEngine
 
 		internal static bool IntersectBox(Transform t, Vector3 center, Vector3 half, Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
 		{
-			distance = 0;
-			normal = Vector3.zero;
 			Vector3 o = t.InverseTransformPoint(origin) - center;
 			Vector3 d = t.InverseTransformPoint(origin + direction) - center - o;
+			if (!Slabs(o, d, half, out distance, out normal)) return false;
+			normal = (t.rotation * Transform.Divide(normal, t.lossyScale)).normalized;
+			return true;
+		}
+
+		/// <summary>A ray from o along d against the box of that half size about the origin: the entry's ray
+		/// parameter and face normal; no hit when the ray starts inside.</summary>
+		internal static bool Slabs(Vector3 o, Vector3 d, Vector3 half, out float distance, out Vector3 normal)
+		{
+			distance = 0;
+			normal = Vector3.zero;
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
 			int axisIn = -1;
 			float signIn = 0;
@@ -146,9 +155,7 @@ namespace UnityEngine
 				if (tmin > tmax) return false;
 			}
 			if (axisIn < 0 || tmin < -1e-5f || tmax < 0) return false;
-			Vector3 n = Vector3.zero;
-			n[axisIn] = signIn;
-			normal = (t.rotation * Transform.Divide(n, t.lossyScale)).normalized;
+			normal[axisIn] = signIn;
 			distance = Math.Max(tmin, 0f);
 			return true;
 		}
@@ -310,32 +317,7 @@ namespace UnityEngine
 		internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
 		{
 			Bounds b = WorldBounds();
-			Vector3 c = b.center;
-			Vector3 o = origin - c;
-			Vector3 half = (b.max - b.min) * 0.5f;
-			distance = 0;
-			normal = Vector3.zero;
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axisIn = -1;
-			float signIn = 0;
-			for (int axis = 0; axis < 3; axis++)
-			{
-				if (Math.Abs(direction[axis]) < 1e-12f)
-				{
-					if (Math.Abs(o[axis]) > half[axis]) return false;
-					continue;
-				}
-				float t1 = (-half[axis] - o[axis]) / direction[axis], t2 = (half[axis] - o[axis]) / direction[axis];
-				float sign = -1f;
-				if (t1 > t2) { float s = t1; t1 = t2; t2 = s; sign = 1f; }
-				if (t1 > tmin) { tmin = t1; axisIn = axis; signIn = sign; }
-				if (t2 < tmax) tmax = t2;
-				if (tmin > tmax) return false;
-			}
-			if (axisIn < 0 || tmin < -1e-5f || tmax < 0) return false;
-			normal[axisIn] = signIn;
-			distance = Math.Max(tmin, 0f);
-			return true;
+			return Slabs(origin - b.center, direction, (b.max - b.min) * 0.5f, out distance, out normal);
 		}
 
 		/// <summary>Moves, then is pushed out of each solid collider it overlaps along the shallowest axis; every

@@ -13,8 +13,7 @@ public class EffectTests
 	{
 		Game.Open(Game.FirstChamber);
 		Host.Seconds(1.2f);
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
+		Play.TakeGun();
 	}
 
 	[Fact]
@@ -63,9 +62,7 @@ public class EffectTests
 		Assert.Equal(Find("Portal1(Clone)/Image").renderer.worldToLocalMatrix, (Matrix4x4)Host.ShaderGlobal("_ClipTextureMatrix_Portal_1"));
 
 		// Up close the portal turns see-through with the camera's distance to it.
-		Play.Face(new Vector3(0, 1.4f, 10));
-		Play.Click(0);
-		Host.Seconds(0.6f);
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Play.Face(Pcc.portal1.position);
 		Material image = Find("Portal1(Clone)/Image").renderer.material;
 		Host.Press(KeyCode.W);

@@ -350,19 +350,15 @@ public class ElementTests
 	{
 		Game.Open(Game.FirstChamber);
 		Host.Seconds(1.2f);
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
-		Play.Face(new Vector3(0, 1.4f, 10));
-		Play.Click(0);
-		Host.Seconds(0.6f);
+		Play.TakeGun();
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Place(position);
 	}
 
 	static void ShootPortal1(Vector3 at)
 	{
-		Play.Face(at);
-		Play.Click(1);
-		Host.Seconds(0.8f);
+		Play.Shoot(1, at);
+		Host.Seconds(0.2f);
 		Assert.True(Pcc.portal1isON && Pcc.portal2isON && Pcc.Collision1isON && Pcc.Collision2isON);
 	}
 

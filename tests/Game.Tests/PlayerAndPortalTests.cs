@@ -12,16 +12,10 @@ public class PlayerAndPortalTests
 	{
 		Game.Open(Game.FirstChamber);
 		Host.Seconds(1.2f);
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
+		Play.TakeGun();
 	}
 
-	static void Shoot(int button, Vector3 at)
-	{
-		Play.Face(at);
-		Play.Click(button);
-		Host.Seconds(0.6f);
-	}
+	static void Shoot(int button, Vector3 at) { Play.Shoot(button, at); }
 
 	static void Near(Vector3 expected, Vector3 actual, float tolerance)
 	{
@@ -110,8 +104,7 @@ public class PlayerAndPortalTests
 		Host.Seconds(0.5f);
 		Assert.False(Pcc.portal1);
 
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
+		Play.TakeGun();
 		Assert.True(Play.Walker.AllowRedPortal && Play.Walker.AllowGreenPortal);
 		Assert.False(GameObject.Find("Gun on stand"));
 
@@ -232,11 +225,7 @@ public class PlayerAndPortalTests
 	{
 		OpenWithGun();
 		GameObject cube = GameObject.Find("Cube");
-		Play.Face(cube.transform.position);
-		Play.Hold(KeyCode.W, 1.1f);
-		Host.Seconds(0.3f);
-		Play.Face(cube.transform.position);
-		Play.Tap(KeyCode.E);
+		Play.PickUp(cube);
 		Play.Face(Play.Player.transform.position + Play.Player.transform.forward * 10 + Vector3.up * 0.5f);
 		Host.Seconds(0.5f);
 		DragObject drag = cube.GetComponent<DragObject>();
@@ -271,11 +260,7 @@ public class PlayerAndPortalTests
 		Shoot(1, new Vector3(10, 1.4f, 1));
 		Shoot(0, new Vector3(0, 1.4f, 10));
 		GameObject cube = GameObject.Find("Cube");
-		Play.Face(cube.transform.position);
-		Play.Hold(KeyCode.W, 1.1f);
-		Host.Seconds(0.3f);
-		Play.Face(cube.transform.position);
-		Play.Tap(KeyCode.E);
+		Play.PickUp(cube);
 		Play.Face(Pcc.portal1.position);
 		GameObject player = Play.Player;
 		Host.Press(KeyCode.W);

@@ -82,14 +82,9 @@ public class PortalRulesTests
 	{
 		Game.Open(Game.FirstChamber, setup);
 		Host.Seconds(1.2f);
-		Play.Hold(KeyCode.W, 1.2f);
-		Host.Seconds(1.5f);
-		Play.Face(new Vector3(10, 1.4f, 1));
-		Play.Click(1);
-		Host.Seconds(0.6f);
-		Play.Face(new Vector3(0, 1.4f, 10));
-		Play.Click(0);
-		Host.Seconds(0.6f);
+		Play.TakeGun();
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 	}
 
 	[Fact]
@@ -116,11 +111,7 @@ public class PortalRulesTests
 		Game.Open(Game.FirstChamber);
 		Host.Seconds(1f);
 		GameObject cube = GameObject.Find("Cube");
-		Play.Face(cube.transform.position);
-		Play.Hold(KeyCode.W, 1.1f);
-		Host.Seconds(0.3f);
-		Play.Face(cube.transform.position);
-		Play.Tap(KeyCode.E);
+		Play.PickUp(cube);
 		DragObject drag = cube.GetComponent<DragObject>();
 		Assert.True(drag.IsHolderAssigned());
 		// Into the corner of the west wall and the partition, down to the floor: three contacts.
