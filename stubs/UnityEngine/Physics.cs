@@ -15,6 +15,7 @@ namespace UnityEngine
 		public Bounds(Vector3 min, Vector3 max) { this.min = min; this.max = max; }
 
 		public Vector3 center { get { return (min + max) * 0.5f; } }
+		public Vector3 extents { get { return (max - min) * 0.5f; } }
 
 		public static Bounds Around(IEnumerable<Vector3> points)
 		{
@@ -83,9 +84,7 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		bool m_Enabled = true;
-
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 
 		/// <summary>Its own rigidbody or the nearest ancestor's.</summary>
@@ -102,7 +101,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool Live { get { return Alive(this) && m_Enabled && gameObject.activeInHierarchy && !gameObject.m_IsAsset; } }
+		internal bool Live { get { return Alive(this) && enabled && gameObject.activeInHierarchy && !gameObject.m_IsAsset; } }
 
 		internal virtual Bounds WorldBounds() { return new Bounds(transform.position, transform.position); }
 
@@ -221,9 +220,9 @@ namespace UnityEngine
 
 		IEnumerable<Vector3[]> WorldTriangles()
 		{
-			if (!sharedMesh || sharedMesh.vertices == null || sharedMesh.triangles == null) yield break;
-			Vector3[] v = sharedMesh.vertices;
-			int[] tri = sharedMesh.triangles;
+			if (!sharedMesh) yield break;
+			Vector3[] v = sharedMesh.m_Vertices;
+			int[] tri = sharedMesh.m_Triangles;
 			for (int i = 0; i + 2 < tri.Length; i += 3)
 				yield return new[] { transform.TransformPoint(v[tri[i]]), transform.TransformPoint(v[tri[i + 1]]), transform.TransformPoint(v[tri[i + 2]]) };
 		}
@@ -242,7 +241,7 @@ namespace UnityEngine
 				Bounds b = box();
 				Vector3 n = Vector3.Cross(t[1] - t[0], t[2] - t[0]).normalized;
 				if (n == Vector3.zero || !b.Intersects(Bounds.Around(t)) || !Overlaps(b, t, n)) continue;
-				Vector3 c = b.center, e = (b.max - b.min) * 0.5f;
+				Vector3 c = b.center, e = b.extents;
 				float side = Vector3.Dot(n, c - t[0]);
 				if (side < 0) { n = -n; side = -side; }
 				float depth = e.x * Math.Abs(n.x) + e.y * Math.Abs(n.y) + e.z * Math.Abs(n.z) - side;
@@ -253,7 +252,7 @@ namespace UnityEngine
 		/// <summary>Separating-axis test of a box and a triangle.</summary>
 		static bool Overlaps(Bounds b, Vector3[] tri, Vector3 normal)
 		{
-			Vector3 c = b.center, e = (b.max - b.min) * 0.5f;
+			Vector3 c = b.center, e = b.extents;
 			Vector3[] v = { tri[0] - c, tri[1] - c, tri[2] - c };
 			Vector3[] edges = { v[1] - v[0], v[2] - v[1], v[0] - v[2] };
 			Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
@@ -317,7 +316,7 @@ namespace UnityEngine
 		internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
 		{
 			Bounds b = WorldBounds();
-			return Slabs(origin - b.center, direction, (b.max - b.min) * 0.5f, out distance, out normal);
+			return Slabs(origin - b.center, direction, b.extents, out distance, out normal);
 		}
 
 		/// <summary>Moves, then is pushed out of each solid collider it overlaps along the shallowest axis; every
@@ -454,11 +453,10 @@ namespace UnityEngine
 
 		internal static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int mask, Predicate<Collider> accept, out RaycastHit hit)
 		{
-			hit = new RaycastHit();
-			bool found = false;
 			foreach (RaycastHit h in CastAll(origin, direction, maxDistance, mask))
-				if ((accept == null || accept(h.collider)) && (!found || h.distance < hit.distance)) { hit = h; found = true; }
-			return found;
+				if (accept == null || accept(h.collider)) { hit = h; return true; }
+			hit = new RaycastHit();
+			return false;
 		}
 
 		static List<RaycastHit> CastAll(Vector3 origin, Vector3 direction, float maxDistance, int mask)
@@ -599,10 +597,10 @@ namespace UnityEngine
 			object arg = other;
 			if (collision)
 			{
-				Vector3 n = (receiver.WorldBounds().center - other.WorldBounds().center);
-				Vector3 push = receiver.WorldBounds().PushOutOf(other.WorldBounds());
-				if (push != Vector3.zero) n = push;
-				arg = new Collision { collider = other, contacts = new[] { new ContactPoint { point = receiver.WorldBounds().center, normal = n.normalized } } };
+				Bounds mine = receiver.WorldBounds(), theirs = other.WorldBounds();
+				Vector3 n = mine.PushOutOf(theirs);
+				if (n == Vector3.zero) n = mine.center - theirs.center;
+				arg = new Collision { collider = other, contacts = new[] { new ContactPoint { point = mine.center, normal = n.normalized } } };
 			}
 			List<GameObject> to = new List<GameObject> { receiver.gameObject };
 			Rigidbody body = receiver.attachedRigidbody;

@@ -110,6 +110,13 @@ namespace UnityEngine
 			return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
 		}
 
+		/// <summary>Under a parent with the local pose kept, as a copy takes its place in a copied hierarchy.</summary>
+		internal void AttachLocal(Transform parent)
+		{
+			m_Parent = parent;
+			parent.m_Children.Add(this);
+		}
+
 		internal void DetachFromParent()
 		{
 			if (m_Parent != null) m_Parent.m_Children.Remove(this);

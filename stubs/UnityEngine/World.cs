@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-		static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 		internal static readonly Dictionary<int, KeyValuePair<string, Action>> Levels = new Dictionary<int, KeyValuePair<string, Action>>();
 		static int s_PendingLevel = -1;
 		internal static double Now;
@@ -98,8 +98,8 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>As the engine's serializer does: a script's serialized arrays, lists, strings and
-		/// [Serializable] objects are never null.</summary>
+		/// <summary>As the engine's serializer does: a script's serialized arrays, lists and strings are never
+		/// null.</summary>
 		static void InitSerialized(object script)
 		{
 			for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -168,16 +168,15 @@ namespace UnityEngine
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.FullName + "::" + name;
 			MethodInfo[] found;
-			if (s_Methods.TryGetValue(key, out found)) return found;
+			if (s_Methods.TryGetValue((type, name), out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && m.GetParameters().Length <= 2 && !m.IsAbstract && !list.Exists(x => SameSlot(x, m)))
 						list.Add(m);
 			found = list.ToArray();
-			s_Methods[key] = found;
+			s_Methods[(type, name)] = found;
 			return found;
 		}
 
@@ -407,11 +406,7 @@ namespace UnityEngine
 			copy.m_Active = source.m_Active;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
-			if (parent != null)
-			{
-				parent.m_Children.Add(copy.transform);
-				typeof(Transform).GetField("m_Parent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy.transform, parent);
-			}
+			if (parent != null) copy.transform.AttachLocal(parent);
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
 			copy.transform.localScale = source.transform.localScale;
