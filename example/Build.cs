@@ -53,10 +53,4 @@ public static class Build
 			a.AddClip(new AnimationClip(Convert.ToSingle(namesAndLengths[i + 1])), (string)namesAndLengths[i]);
 		return a;
 	}
-
-	public static T Find<T>(string path) where T : Component
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<T>();
-	}
 }

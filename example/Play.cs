@@ -5,6 +5,7 @@ public static class Play
 {
 	public static GameObject Player { get { return GameObject.Find("Player"); } }
 	public static FpsWalker Walker { get { return Player.GetComponent<FpsWalker>(); } }
+	public static PortalColisionController Portals { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
 
 	public static void Tap(KeyCode key)
 	{

@@ -29,8 +29,6 @@ public static class Program
 		Console.WriteLine(step + ": player at " + p.transform.position + " facing " + p.transform.forward + ", grounded " + p.GetComponent<CharacterController>().isGrounded);
 	}
 
-	static PortalColisionController Portals { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
-
 	static void ChamberRun()
 	{
 		Host.Seconds(1.2f);
@@ -40,11 +38,11 @@ public static class Program
 		Console.WriteLine("  gun allowed: green " + Play.Walker.AllowGreenPortal + ", red " + Play.Walker.AllowRedPortal);
 
 		Play.Shoot(1, new Vector3(10, 1.4f, 1));
-		Console.WriteLine("Shot portal 1 at the east wall: " + Portals.portal1.position + ", facing " + Portals.portal1.up);
+		Console.WriteLine("Shot portal 1 at the east wall: " + Play.Portals.portal1.position + ", facing " + Play.Portals.portal1.up);
 		Play.Shoot(0, new Vector3(0, 1.4f, 10));
-		Console.WriteLine("Shot portal 2 at the north wall: " + Portals.portal2.position + ", facing " + Portals.portal2.up + "; both open " + (Portals.portal1isON && Portals.portal2isON) + ", scanners on " + (Portals.Collision1isON && Portals.Collision2isON));
+		Console.WriteLine("Shot portal 2 at the north wall: " + Play.Portals.portal2.position + ", facing " + Play.Portals.portal2.up + "; both open " + (Play.Portals.portal1isON && Play.Portals.portal2isON) + ", scanners on " + (Play.Portals.Collision1isON && Play.Portals.Collision2isON));
 
-		Play.Face(Portals.portal1.position);
+		Play.Face(Play.Portals.portal1.position);
 		Host.Press(KeyCode.W);
 		for (int i = 0; i < 300 && Play.Player.transform.position.z < 5; i++) Host.Frame();
 		Report("Walked into portal 1 and came out of portal 2");

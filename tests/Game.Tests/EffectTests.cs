@@ -6,15 +6,8 @@ using Xunit;
 /// <summary>J28 effects and J29 editor icons, where the example's scenes use them.</summary>
 public class EffectTests
 {
-	static PortalColisionController Pcc { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
+	static PortalColisionController Pcc { get { return Play.Portals; } }
 	static GameObject Find(string name) { return GameObject.Find(name); }
-
-	static void OpenWithGun()
-	{
-		Game.Open(Game.FirstChamber);
-		Host.Seconds(1.2f);
-		Play.TakeGun();
-	}
 
 	[Fact]
 	public void J28_TileAndScrollEffectsFollowTime()
@@ -45,7 +38,7 @@ public class EffectTests
 	[Fact]
 	public void J28_PortalOpeningEffectsGrowAndClipMatricesFollowThePortals()
 	{
-		OpenWithGun();
+		TestScene.ChamberWithGun();
 		Play.Face(new Vector3(10, 1.4f, 1));
 		Play.Click(1);
 		Host.Frames(3);

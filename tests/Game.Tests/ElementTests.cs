@@ -7,7 +7,7 @@ public class ElementTests
 {
 	static readonly Color Green = new Color(0f, 0.85f, 0f), Gray = new Color(0.15f, 0.15f, 0.15f);
 
-	static PortalColisionController Pcc { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
+	static PortalColisionController Pcc { get { return Play.Portals; } }
 	static GameObject Find(string name) { return GameObject.Find(name); }
 	static TObject Element(string name) { return Find(name).GetComponent<TObject>(); }
 
@@ -28,8 +28,6 @@ public class ElementTests
 		Play.Player.transform.position = position;
 		Host.Seconds(0.3f);
 	}
-
-	static void WalkTo(Vector3 point) { Play.WalkTo(point); }
 
 	static GameObject NewTObject(string name, bool mechanical, params GameObject[] activation)
 	{
@@ -103,7 +101,7 @@ public class ElementTests
 		Assert.Equal(Color.red, light.color);
 		Transform left = Find("Door/Left leaf").transform, right = Find("Door/Right leaf").transform;
 		Assert.Equal(0f, left.localPosition.y, 2);
-		WalkTo(Find("Floor button").transform.position);
+		Play.WalkTo(Find("Floor button").transform.position);
 		Assert.True(button.Active);
 		Assert.Equal(-0.05f, Find("Floor button/Cap").transform.localPosition.z, 2);
 		Assert.Equal(Green, light.color);
@@ -115,7 +113,7 @@ public class ElementTests
 		Assert.Equal(Green, button.VisibleActivationPath[0].renderer.material.color);
 		Assert.Equal("Signs/portal-path-ok", header.material.mainTexture.name);
 
-		WalkTo(new Vector3(-2, 0.9f, -3));
+		Play.WalkTo(new Vector3(-2, 0.9f, -3));
 		Assert.False(button.Active);
 		Assert.Equal(Color.red, header.material.color);
 		Assert.Equal("Signs/portal-path-no", header.material.mainTexture.name);
@@ -161,11 +159,11 @@ public class ElementTests
 		Transform left = Find("Mechanical door/Left leaf").transform;
 		Host.Seconds(1f);
 		Assert.Equal(0f, left.localPosition.y, 2);
-		WalkTo(new Vector3(28, 0.9f, 0.5f));
+		Play.WalkTo(new Vector3(28, 0.9f, 0.5f));
 		Assert.True(Element("Mechanical door").Active);
 		Host.Seconds(1f);
 		Assert.Equal(1f, left.localPosition.y, 2);
-		WalkTo(new Vector3(28, 0.9f, 4));
+		Play.WalkTo(new Vector3(28, 0.9f, 4));
 		Host.Seconds(1f);
 		Assert.False(Element("Mechanical door").Active);
 		Assert.Equal(0f, left.localPosition.y, 2);
@@ -199,7 +197,7 @@ public class ElementTests
 	{
 		Open();
 		Place(new Vector3(25, 0.9f, -4));
-		WalkTo(new Vector3(25, 0.9f, -2));
+		Play.WalkTo(new Vector3(25, 0.9f, -2));
 		Assert.True(Play.Walker.Velocity.y < 0f);
 		Assert.Equal(0.9f, Play.Player.transform.position.y, 1);
 
@@ -252,7 +250,7 @@ public class ElementTests
 		Host.Seconds(2.5f);
 		Assert.Equal(2f, lift.position.y, 2);
 		Assert.True(Play.Player.transform.position.y > 2.5f);
-		WalkTo(new Vector3(35.5f, 0.9f, -3));
+		Play.WalkTo(new Vector3(35.5f, 0.9f, -3));
 		Assert.Null(Play.Player.transform.parent);
 		cube.transform.position = new Vector3(26, 0.25f, -9);
 		Host.Seconds(2.5f);
@@ -299,7 +297,7 @@ public class ElementTests
 		Place(new Vector3(-5.5f, 0.9f, 0.5f));
 		Assert.True(Pcc.portal1isON);
 		Place(new Vector3(38, 0.9f, -4));
-		WalkTo(new Vector3(41, 0.9f, -4));
+		Play.WalkTo(new Vector3(41, 0.9f, -4));
 		Assert.False(Pcc.portal1isON);
 		GameObject player = Play.Player;
 		Place(new Vector3(40.5f, 0.9f, 8));
@@ -348,9 +346,7 @@ public class ElementTests
 	/// <summary>The player with the gun, standing in the hall.</summary>
 	static void GunInHall(Vector3 position)
 	{
-		Game.Open(Game.FirstChamber);
-		Host.Seconds(1.2f);
-		Play.TakeGun();
+		TestScene.ChamberWithGun();
 		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Place(position);
 	}
@@ -385,7 +381,7 @@ public class ElementTests
 		Assert.Equal(4f, Find("Funnel B/Ray/PartOriginal/Tube").transform.localScale.y, 2);
 
 		Place(new Vector3(34, 0.9f, 4));
-		WalkTo(new Vector3(36, 0.9f, 4));
+		Play.WalkTo(new Vector3(36, 0.9f, 4));
 		Host.Seconds(1f);
 		float y = Play.Player.transform.position.y;
 		Assert.True(y > 1.5f, "at " + Play.Player.transform.position);
@@ -476,7 +472,7 @@ public class ElementTests
 		Assert.Equal(0f, fade.Alpha);
 
 		Place(new Vector3(0, 0.9f, -7));
-		WalkTo(new Vector3(0, 0.9f, -8.5f));
+		Play.WalkTo(new Vector3(0, 0.9f, -8.5f));
 		Assert.True(fade.Alpha > 0f);
 		Assert.Equal(Game.FirstChamber, Application.loadedLevel);
 		Host.Seconds(0.6f);

@@ -205,7 +205,7 @@ public class FrontEndTests
 		GameObject player = GameObject.Find("Player");
 		Assert.Equal(1.6f * 0.25f, player.audio.volume, 5);
 		Assert.Equal(0.4f * 0.25f, player.GetComponent<FpsWalker>().GunSound.audio.volume, 5);
-		PortalColisionController pcc = GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>();
+		PortalColisionController pcc = Play.Portals;
 		pcc.PortalRegister1.PortalPrefab = player.GetComponent<PortalShoot>().Portal1;
 		pcc.PortalRegister1.HitWave = player.GetComponent<PortalShoot>().HitWaveIn;
 		pcc.PortalRegister1.Rotation = Quaternion.FromToRotation(Vector3.up, -Vector3.right);

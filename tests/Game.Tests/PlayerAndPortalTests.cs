@@ -5,17 +5,8 @@ using Xunit;
 /// <summary>J11-J14 and J25: the player, the portal gun, going through portals and carrying, in the chamber.</summary>
 public class PlayerAndPortalTests
 {
-	static PortalColisionController Pcc { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
+	static PortalColisionController Pcc { get { return Play.Portals; } }
 
-	/// <summary>The chamber opened, the player standing, then walked into the gun pickup.</summary>
-	static void OpenWithGun()
-	{
-		Game.Open(Game.FirstChamber);
-		Host.Seconds(1.2f);
-		Play.TakeGun();
-	}
-
-	static void Shoot(int button, Vector3 at) { Play.Shoot(button, at); }
 
 	static void Near(Vector3 expected, Vector3 actual, float tolerance)
 	{
@@ -75,7 +66,7 @@ public class PlayerAndPortalTests
 	[Fact]
 	public void J11_ZoomWithTheGunAndWalkingIntoACubePushesIt()
 	{
-		OpenWithGun();
+		TestScene.ChamberWithGun();
 		Camera eyes = Play.Walker.Eyes.camera;
 		Assert.Equal(70f, eyes.fieldOfView, 1);
 		Play.Tap(KeyCode.R);
@@ -109,7 +100,7 @@ public class PlayerAndPortalTests
 		Assert.False(GameObject.Find("Gun on stand"));
 
 		// On the wide east wall the portal stands where the ray hit, facing the room.
-		Shoot(1, new Vector3(10, 1.4f, 1));
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
 		Assert.True(Pcc.portal1isON);
 		Near(new Vector3(10, 1.4f, 1), Pcc.portal1.position, 0.05f);
 		Near(-Vector3.right, Pcc.portal1.up, 1e-3f);
@@ -117,20 +108,20 @@ public class PlayerAndPortalTests
 		Assert.Contains(Pcc.IgnoredWalls_P1.Values.Cast<Collider>(), c => c.name == "Wall East");
 
 		// Near the wall's corner it is pushed in, clear of the north wall.
-		Shoot(1, new Vector3(10, 1.4f, 9.6f));
+		Play.Shoot(1, new Vector3(10, 1.4f, 9.6f));
 		Assert.True(Pcc.portal1.position.z < 9.6f - 0.5f, "pushed in: " + Pcc.portal1.position);
 		Assert.Single(Host.All<PortalCare>());
 
-		Shoot(0, new Vector3(0, 1.4f, 10));
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Assert.True(Pcc.portal2isON);
 		Near(-Vector3.forward, Pcc.portal2.up, 1e-3f);
 
 		// A plain wall gives sparks and no portal; a panel too small gives the invalid sound.
 		Transform before = Pcc.portal1;
-		Shoot(1, new Vector3(-10, 1.4f, -2));
+		Play.Shoot(1, new Vector3(-10, 1.4f, -2));
 		Assert.NotNull(GameObject.Find("Sparks blue(Clone)"));
 		Assert.Equal(before, Pcc.portal1);
-		Shoot(1, new Vector3(-9.8f, 2.5f, 4));
+		Play.Shoot(1, new Vector3(-9.8f, 2.5f, 4));
 		Assert.Equal(before, Pcc.portal1);
 		Assert.Contains(Host.All<AudioSource>(), a => a.clip && a.clip.name == "portal-invalid-surface");
 
@@ -138,16 +129,16 @@ public class PlayerAndPortalTests
 		GameObject cube = GameObject.Find("Cube");
 		cube.rigidbody.isKinematic = true;
 		cube.transform.position = new Vector3(8, 1.4f, 4);
-		Shoot(1, new Vector3(10, 1.4f, 4));
+		Play.Shoot(1, new Vector3(10, 1.4f, 4));
 		Assert.Equal(before, Pcc.portal1);
 	}
 
 	[Fact]
 	public void J13_PlayerWalkingIntoPortal1ComesOutOfPortal2WithItsMotionTurned()
 	{
-		OpenWithGun();
-		Shoot(1, new Vector3(10, 1.4f, 1));
-		Shoot(0, new Vector3(0, 1.4f, 10));
+		TestScene.ChamberWithGun();
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		Play.Face(Pcc.portal1.position);
 		GameObject player = Play.Player;
 		Host.Press(KeyCode.W);
@@ -166,9 +157,9 @@ public class PlayerAndPortalTests
 	[Fact]
 	public void J13_CubeFallingIntoAFloorPortalFliesOutOfTheWallPortal()
 	{
-		OpenWithGun();
-		Shoot(0, new Vector3(4, 0, 5));
-		Shoot(1, new Vector3(10, 1.4f, 1));
+		TestScene.ChamberWithGun();
+		Play.Shoot(0, new Vector3(4, 0, 5));
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
 		Assert.True(Pcc.portal1isON && Pcc.portal2isON && Pcc.Collision1isON && Pcc.Collision2isON);
 		GameObject cube = GameObject.Find("Cube");
 		cube.transform.position = Pcc.portal2.position + new Vector3(0, 3, 0);
@@ -198,9 +189,9 @@ public class PlayerAndPortalTests
 	[Fact]
 	public void J13_MagnetsSteerFastBodiesTowardAPortalTheyHeadInto()
 	{
-		OpenWithGun();
-		Shoot(1, new Vector3(10, 1.4f, 1));
-		Shoot(0, new Vector3(0, 1.4f, 10));
+		TestScene.ChamberWithGun();
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		GameObject cube = GameObject.Find("Cube");
 		cube.transform.position = new Vector3(6, 1.4f, 1.5f);
 		cube.rigidbody.velocity = new Vector3(10, 0, 1);
@@ -223,7 +214,7 @@ public class PlayerAndPortalTests
 	[Fact]
 	public void J14_CarryingPicksUpHoldsTurnsAndDropsTheCube()
 	{
-		OpenWithGun();
+		TestScene.ChamberWithGun();
 		GameObject cube = GameObject.Find("Cube");
 		Play.PickUp(cube);
 		Play.Face(Play.Player.transform.position + Play.Player.transform.forward * 10 + Vector3.up * 0.5f);
@@ -255,10 +246,10 @@ public class PlayerAndPortalTests
 	[Fact]
 	public void J14_HeldCubeCarriedThroughAPortalStaysHeld()
 	{
-		OpenWithGun();
+		TestScene.ChamberWithGun();
 		// The gun is put away while carrying, so the portals are opened first.
-		Shoot(1, new Vector3(10, 1.4f, 1));
-		Shoot(0, new Vector3(0, 1.4f, 10));
+		Play.Shoot(1, new Vector3(10, 1.4f, 1));
+		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 		GameObject cube = GameObject.Find("Cube");
 		Play.PickUp(cube);
 		Play.Face(Pcc.portal1.position);

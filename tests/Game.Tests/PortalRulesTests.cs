@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The rules the portal jobs rest on: zone patterns, the controller's states, the views, drops.</summary>
 public class PortalRulesTests
 {
-	static PortalColisionController Pcc { get { return GameObject.FindWithTag("PortalController").GetComponent<PortalColisionController>(); } }
+	static PortalColisionController Pcc { get { return Play.Portals; } }
 
 	[Fact]
 	public void ZonePatternsDecideWhereABodyIs()
@@ -80,9 +80,7 @@ public class PortalRulesTests
 
 	static void OpenBoth(Action setup)
 	{
-		Game.Open(Game.FirstChamber, setup);
-		Host.Seconds(1.2f);
-		Play.TakeGun();
+		TestScene.ChamberWithGun(setup);
 		Play.Shoot(1, new Vector3(10, 1.4f, 1));
 		Play.Shoot(0, new Vector3(0, 1.4f, 10));
 	}

@@ -10,4 +10,12 @@ static class TestScene
 		Host.RegisterLevel(0, "Test", build);
 		Host.OpenLevel(0);
 	}
+
+	/// <summary>The example's first chamber, after the setup's saved settings, with the player holding the gun.</summary>
+	public static void ChamberWithGun(Action setup = null)
+	{
+		Game.Open(Game.FirstChamber, setup);
+		Host.Seconds(1.2f);
+		Play.TakeGun();
+	}
 }
