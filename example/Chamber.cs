@@ -34,7 +34,7 @@ public static class Chamber
 		CompanionCube("Cube", new Vector3(-4, 0.25f, 2));
 		GameObject button = FloorButton("Floor button", new Vector3(-5, 0, -3));
 		Door("Door", new Vector3(0, 1.5f, -6), button);
-		GameObject exit = global::Build.Box("Exit", null, new Vector3(0, 1, -8.5f), new Vector3(2, 2, 1), Default, true);
+		GameObject exit = global::Build.Box("Exit", null, new Vector3(0, 1, -8.5f), new Vector3(2, 2, 1), Zones, true);
 		exit.AddComponent<NextLevel>();
 		Tips(player);
 		GameObject minimap = global::Build.Object("Minimap", null, new Vector3(0, 30, 0), typeof(Camera));
@@ -42,7 +42,7 @@ public static class Chamber
 		minimap.AddComponent<minimap>().maskTexture = new Texture2D(256, 256) { name = "minimap-mask" };
 		GameObject panelA = PredefinedPanel("Predefined panel A", new Vector3(-9.85f, 1.6f, 0.5f));
 		GameObject panelB = PredefinedPanel("Predefined panel B", new Vector3(-9.85f, 1.6f, 8f));
-		global::Build.Box("Predefined trigger", null, new Vector3(-5.5f, 1, 0.5f), new Vector3(1.5f, 2, 1.5f), Default, true)
+		global::Build.Box("Predefined trigger", null, new Vector3(-5.5f, 1, 0.5f), new Vector3(1.5f, 2, 1.5f), Zones, true)
 			.AddComponent<PredefinedPortalCreate>().PredefinedPortal = panelA;
 		GameObject switcher = Switcher("Switcher", new Vector3(-3, 0, 8));
 		GameObject predefinedSwitch = global::Build.Object("Predefined switch", null, new Vector3(-3, 3, 8));
@@ -289,7 +289,7 @@ public static class Chamber
 
 	static void GunPickupStand(Vector3 position)
 	{
-		GameObject stand = global::Build.Box("Gun pickup", null, position + new Vector3(0, 1, 0), new Vector3(1, 2, 1), Default, true);
+		GameObject stand = global::Build.Box("Gun pickup", null, position + new Vector3(0, 1, 0), new Vector3(1, 2, 1), Zones, true);
 		GunPickup pickup = stand.AddComponent<GunPickup>();
 		pickup.GunModel = global::Build.Object("Gun on stand", stand.transform, Vector3.zero);
 		global::Build.Renderer(pickup.GunModel, "gun-chrome");
@@ -390,6 +390,6 @@ public static class Chamber
 			tips.tips[i] = tip;
 		}
 		global::Build.Box("Tip zone carry", null, new Vector3(-7, 1, 6), new Vector3(2, 2, 2), Player, true);
-		global::Build.Box("Tip zone slow motion", null, new Vector3(-7, 1, -3.5f), new Vector3(2, 2, 2), Default, true);
+		global::Build.Box("Tip zone slow motion", null, new Vector3(-7, 1, -3.5f), new Vector3(2, 2, 2), Zones, true);
 	}
 }

@@ -131,6 +131,10 @@ public class PlayerAndPortalTests
 		cube.transform.position = new Vector3(8, 1.4f, 4);
 		Play.Shoot(1, new Vector3(10, 1.4f, 4));
 		Assert.Equal(before, Pcc.portal1);
+
+		// A trigger zone on the way (the predefined trigger) lets the shot through to panel A.
+		Play.Shoot(1, new Vector3(-9.7f, 1.6f, 0.5f));
+		Near(new Vector3(-9.7f, 1.6f, 0.5f), Pcc.portal1.position, 0.1f);
 	}
 
 	[Fact]
