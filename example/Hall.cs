@@ -35,10 +35,11 @@ public static class Hall
 		Fizzler("Fizzler", new Vector3(39.5f, 1.5f, -4), false);
 		Fizzler("Deadly fizzler", new Vector3(40.5f, 1.5f, 8), true);
 
-		Laser("Laser", new Vector3(22.5f, 1.5f, 2), Vector3.right);
-		LaserAcceptor("Laser acceptor", new Vector3(41.5f, 1.5f, 2), -Vector3.right);
-		LaserAcceptor("Laser acceptor north", new Vector3(30, 1.5f, 9.5f), -Vector3.forward);
-		LaserCube("Laser cube", new Vector3(26, 0.25f, 6));
+		// Low enough that a laser cube standing on the floor takes the beam.
+		Laser("Laser", new Vector3(22.5f, 0.3f, 2), Vector3.right);
+		LaserAcceptor("Laser acceptor", new Vector3(41.5f, 0.3f, 2), -Vector3.right);
+		LaserAcceptor("Laser acceptor north", new Vector3(30, 0.3f, 9.5f), -Vector3.forward);
+		LaserCube("Laser cube", new Vector3(30, 0.25f, 6));
 
 		Funnel("Funnel", new Vector3(36, 0, 4), null);
 		Funnel("Funnel B", new Vector3(39, 0, 4), Chamber.Switcher("Funnel switch", new Vector3(39, 0, 9.5f)));
@@ -173,14 +174,16 @@ public static class Hall
 		acceptor.AddComponent<LaserAcceptorIcon>();
 	}
 
-	/// <summary>Sends a beam that reaches it on along its own up.</summary>
+	/// <summary>Sends a beam that reaches it on along its own up. It is carried as a movable (layer 11), held
+	/// with its up along the player's forward; the beam meets its glass (layer 21), a little wider.</summary>
 	public static GameObject LaserCube(string name, Vector3 position)
 	{
-		GameObject cube = B.Box(name, null, position, new Vector3(0.5f, 0.5f, 0.5f), Chamber.LaserGlass, false);
+		GameObject cube = B.Box(name, null, position, new Vector3(0.5f, 0.5f, 0.5f), Movable, false);
 		cube.tag = "Cube";
 		B.Renderer(cube, "laser-glass");
 		cube.AddComponent<Rigidbody>();
-		cube.AddComponent<DragObject>();
+		cube.AddComponent<DragObject>().FreeRotation = false;
+		B.Box("Glass", cube.transform, Vector3.zero, new Vector3(0.6f, 0.5f, 0.6f), Chamber.LaserGlass, false);
 		TLaserCube laserCube = cube.AddComponent<TLaserCube>();
 		laserCube.Flares = new Transform[3];
 		for (int i = 0; i < 3; i++)

@@ -330,14 +330,26 @@ public class ElementTests
 		Assert.True(Host.LinePosition(line, 1).y < 8f);
 		Assert.False(acceptor.Active);
 
-		Place(new Vector3(30, 0.9f, -3));
-		LaserCubeAt(new Vector3(30, 1.5f, 2), Vector3.forward);
-		Host.Seconds(0.3f);
+		// The player takes the laser cube with E, turns to the north acceptor (the held cube's up follows),
+		// backs into the beam with it and drops it there.
+		GameObject cube = Find("Laser cube");
+		Play.PickUp(cube);
+		Assert.True(cube.GetComponent<DragObject>().IsHolderAssigned());
+		Play.Face(Find("Laser acceptor north").transform.position);
+		Host.Press(KeyCode.S);
+		for (int i = 0; i < 200 && cube.transform.position.z > 2.5f; i++) Host.Frame();
+		Host.Release(KeyCode.S);
+		Host.Seconds(0.5f);
+		Play.Tap(KeyCode.E);
+		Host.Seconds(1f);
+		Assert.False(cube.GetComponent<DragObject>().IsHolderAssigned());
+		Assert.Equal(1, beam.EndType);
 		Assert.True(Element("Laser acceptor north").Active);
 		Assert.False(acceptor.Active);
-		Assert.Equal(1, beam.EndType);
-		// The copy sent on keeps the public references, mapped onto its own parts, and starts as reflected.
-		TLaserBeam sent = Find("Laser cube").GetComponentInChildren<TLaserBeam>();
+		// The copy sent on goes along the cube's up, keeps the public references, mapped onto its own parts,
+		// and starts as reflected.
+		TLaserBeam sent = cube.GetComponentInChildren<TLaserBeam>();
+		Assert.True(Vector3.Angle(cube.transform.up, sent.transform.up) < 1f);
 		Assert.Equal(1, sent.StartType);
 		Assert.Equal(sent.transform, sent.pointer.transform.parent);
 		Assert.Equal(sent.gameObject, beam.Child);
@@ -362,8 +374,9 @@ public class ElementTests
 	public void J22_LaserBeamIntoAPortalComesOutOfTheOther()
 	{
 		GunInHall(new Vector3(34, 0.9f, -2));
-		ShootPortal1(new Vector3(42, 1.5f, -2));
-		LaserCubeAt(new Vector3(30, 1.5f, 2), Pcc.portal1.position - new Vector3(30, 1.5f, 2));
+		// The cube takes the beam on its side and sends it up into a portal on the ceiling.
+		ShootPortal1(new Vector3(30, 8, 2));
+		LaserCubeAt(new Vector3(30, 0.3f, 2), Pcc.portal1.position - new Vector3(30, 0.3f, 2));
 		Host.Seconds(0.5f);
 		Assert.Equal(0, Find("Laser cube").GetComponentInChildren<TLaserBeam>().EndType);
 		TLaserBeam through = Host.All<TLaserBeam>().Single(b => b.StartType == 0);
