@@ -280,8 +280,7 @@ public class PlayerAndPortalTests
 		Near(new Vector3(-9.7f, 1.6f, 0.5f), side.CenterPoint, 1e-3f);
 
 		// Walking into the trigger opens portal 1 there, facing the room.
-		Play.Player.transform.position = new Vector3(-5.5f, 0.9f, 0.5f);
-		Host.Seconds(0.5f);
+		Play.WalkTo(new Vector3(-5.5f, 0.9f, 0.5f));
 		Assert.True(Pcc.portal1isON);
 		Near(side.CenterPoint, Pcc.portal1.position, 1e-3f);
 		Near(Vector3.right, Pcc.portal1.up, 1e-3f);
