@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>J28 effects and J29 editor icons, where the example's scenes use them.</summary>
 public class EffectTests
 {
-	static PortalColisionController Pcc { get { return Play.Portals; } }
-	static GameObject Find(string name) { return GameObject.Find(name); }
-
 	[Fact]
 	public void J28_TileAndScrollEffectsFollowTime()
 	{
@@ -62,9 +60,8 @@ public class EffectTests
 		Plane plane = new Plane(Pcc.portal1.up, Pcc.portal1.position);
 		for (int i = 0; i < 300 && plane.GetDistanceToPoint(Camera.main.transform.position) > 0.28f; i++) Host.Frame();
 		Host.Release(KeyCode.W);
-		float d = Mathf.Abs(plane.GetDistanceToPoint(Camera.main.transform.position));
 		Host.Frame();
-		d = Mathf.Abs(plane.GetDistanceToPoint(Camera.main.transform.position));
+		float d = Mathf.Abs(plane.GetDistanceToPoint(Camera.main.transform.position));
 		float expected = d <= 0.15f ? 0 : d >= 0.3f ? 1 : 1 - (0.3f - d) / 0.15f;
 		Assert.Equal(expected, image.GetFloat("_TransValue"), 3);
 		Assert.True(expected < 1f);

@@ -1,14 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>J15-J24, J26, J27: the test elements, in the chamber and its element hall.</summary>
 public class ElementTests
 {
 	static readonly Color Green = new Color(0f, 0.85f, 0f), Gray = new Color(0.15f, 0.15f, 0.15f);
 
-	static PortalColisionController Pcc { get { return Play.Portals; } }
-	static GameObject Find(string name) { return GameObject.Find(name); }
 	static TObject Element(string name) { return Find(name).GetComponent<TObject>(); }
 
 	static Material Light(string element, string child, string material)
@@ -484,14 +483,22 @@ public class ElementTests
 		Host.Seconds(0.5f);
 		Assert.Equal(0f, fade.Alpha);
 
+		// The player walks in, steps back out and in again before the next level loads: one level change.
 		Place(new Vector3(0, 0.9f, -7));
-		Play.WalkTo(new Vector3(0, 0.9f, -8.5f));
+		Play.Face(new Vector3(0, 0.9f, -8.5f));
+		Host.Press(KeyCode.W);
+		for (int i = 0; i < 100 && fade.Alpha == 0f; i++) Host.Frame();
+		Host.Release(KeyCode.W);
 		Assert.True(fade.Alpha > 0f);
+		Play.Hold(KeyCode.S, 0.3f);
+		Play.Hold(KeyCode.W, 0.3f);
 		Assert.Equal(Game.FirstChamber, Application.loadedLevel);
 		Host.Seconds(0.6f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2_Opened"));
 		Assert.Equal(Game.FirstChamber + 1, Application.loadedLevel);
+		GameObject next = Play.Player;
 		Host.Seconds(2f);
 		Assert.Equal(Game.FirstChamber + 1, Application.loadedLevel);
+		Assert.Equal(next, Play.Player);
 	}
 }

@@ -1,13 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>J11-J14 and J25: the player, the portal gun, going through portals and carrying, in the chamber.</summary>
 public class PlayerAndPortalTests
 {
-	static PortalColisionController Pcc { get { return Play.Portals; } }
-
-
 	static void Near(Vector3 expected, Vector3 actual, float tolerance)
 	{
 		Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " got " + actual);
@@ -285,14 +283,16 @@ public class PlayerAndPortalTests
 		Near(side.CenterPoint, Pcc.portal1.position, 1e-3f);
 		Near(Vector3.right, Pcc.portal1.up, 1e-3f);
 
-		// The switch cycles the predefined surfaces: A, then B.
-		TObject switcher = GameObject.Find("Switcher").GetComponent<TObject>();
-		GameObject.Find("Switcher").SendMessage("Press");
-		Host.Seconds(0.5f);
-		Near(GameObject.Find("Predefined panel A").GetComponent<PortalOnSide>().CenterPoint, Pcc.portal1.position, 1e-3f);
-		Host.Seconds(3f);
-		GameObject.Find("Switcher").SendMessage("Press");
-		Host.Seconds(0.5f);
-		Near(GameObject.Find("Predefined panel B").GetComponent<PortalOnSide>().CenterPoint, Pcc.portal1.position, 1e-3f);
+		// The switch, pressed with E, cycles the predefined surfaces: A (where portal 1 stands already), B, then A.
+		Play.WalkTo(new Vector3(-3, 0.9f, 7.2f), 0.1f);
+		Play.Face(new Vector3(-3, 1.2f, 8));
+		Vector3 b = GameObject.Find("Predefined panel B").GetComponent<PortalOnSide>().CenterPoint;
+		foreach (Vector3 expected in new[] { side.CenterPoint, b, side.CenterPoint })
+		{
+			Play.Tap(KeyCode.E);
+			Host.Seconds(0.5f);
+			Near(expected, Pcc.portal1.position, 1e-3f);
+			Host.Seconds(2.5f);
+		}
 	}
 }

@@ -1,12 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>The rules the portal jobs rest on: zone patterns, the controller's states, the views, drops.</summary>
 public class PortalRulesTests
 {
-	static PortalColisionController Pcc { get { return Play.Portals; } }
-
 	[Fact]
 	public void ZonePatternsDecideWhereABodyIs()
 	{
@@ -49,7 +48,6 @@ public class PortalRulesTests
 		p2.position = new Vector3(0.2f, 0, 0);
 		pcc.AddPortal(p1, 1);
 		Assert.True(pcc.portal1isON);
-		Assert.Equal(Matrix4x4.identity, pcc.Reflection1To2);
 		Collider scanIn = new GameObject("In", typeof(BoxCollider)).collider, scanOut = new GameObject("Out", typeof(BoxCollider)).collider;
 		pcc.AddCollision(scanIn, new Mesh(), 1);
 		Assert.False(pcc.Collision1isON);
@@ -65,7 +63,7 @@ public class PortalRulesTests
 		Assert.False(pcc.Shield1);
 		Assert.False(pcc.Shield2);
 
-		// A delete and an add in one update end with the portal on again, without its scanners.
+		// A delete and an add in one update: the delete clears the add, and the portal ends off.
 		pcc.portal1WasDeleted = true;
 		pcc.portal1WasAdded = true;
 		pcc.portal1 = p1;

@@ -1,9 +1,12 @@
 using System;
 using UnityEngine;
 
-/// <summary>Opens a small scene of a test's own on a fresh stand-in engine.</summary>
+/// <summary>Opens a small scene of a test's own on a fresh stand-in engine; the lookups the tests share.</summary>
 static class TestScene
 {
+	public static PortalColisionController Pcc { get { return Play.Portals; } }
+	public static GameObject Find(string name) { return GameObject.Find(name); }
+
 	public static void Open(Action build)
 	{
 		Host.Start();
