@@ -49,7 +49,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 normal { get { return m_Normal; } }
-		public float distance { get { return m_Distance; } }
 		public float GetDistanceToPoint(Vector3 inPt) { return Vector3.Dot(m_Normal, inPt) + m_Distance; }
 		public bool GetSide(Vector3 inPt) { return GetDistanceToPoint(inPt) > 0f; }
 	}
@@ -104,7 +103,7 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
+		public int value { get { return m_Mask; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }

@@ -63,13 +63,11 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 	}
 
 	public class Collision
 	{
-		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
@@ -78,7 +76,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Vector3 normal { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
 	}
 
@@ -183,8 +180,8 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
+		public Vector3 center { get; }
+		public float radius { get; } = 0.5f;
 
 		float WorldRadius
 		{
@@ -297,7 +294,7 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public Vector3 center { get; set; }
+		public Vector3 center { get; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public bool isGrounded { get; private set; }
@@ -336,7 +333,7 @@ namespace UnityEngine
 					if (n.y > 0.7f) flags |= CollisionFlags.Below;
 					else if (n.y < -0.7f) flags |= CollisionFlags.Above;
 					else flags |= CollisionFlags.Sides;
-					hits.Add(new ControllerColliderHit { collider = other, normal = n, point = transform.position - Transform.Scale(n, Half), moveDirection = motion.normalized });
+					hits.Add(new ControllerColliderHit { collider = other, normal = n, moveDirection = motion.normalized });
 				}
 			}
 			isGrounded = (flags & CollisionFlags.Below) != 0;
@@ -354,7 +351,7 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool freezeRotation { get; set; }
 		public float drag { get; set; }
-		public float mass { get; set; } = 1f;
+		public float mass { get; } = 1f;
 		[NonSerialized] internal Vector3 m_Force;
 
 		/// <summary>Applied over the next physics step.</summary>
@@ -600,7 +597,7 @@ namespace UnityEngine
 				Bounds mine = receiver.WorldBounds(), theirs = other.WorldBounds();
 				Vector3 n = mine.PushOutOf(theirs);
 				if (n == Vector3.zero) n = mine.center - theirs.center;
-				arg = new Collision { collider = other, contacts = new[] { new ContactPoint { point = mine.center, normal = n.normalized } } };
+				arg = new Collision { contacts = new[] { new ContactPoint { normal = n.normalized } } };
 			}
 			List<GameObject> to = new List<GameObject> { receiver.gameObject };
 			Rigidbody body = receiver.attachedRigidbody;

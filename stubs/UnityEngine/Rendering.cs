@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { }
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
 
 	public class Shader : Object
 	{
@@ -163,7 +163,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags { get; set; }
 		public Color backgroundColor { get; set; }
 		public RenderTexture targetTexture { get; set; }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
-	public enum QualityLevel { Fastest = 0, Fast = 1, Simple = 2, Good = 3, Beautiful = 4, Fantastic = 5 }
+	public enum QualityLevel { }
 
 	public static class Input
 	{

@@ -20,7 +20,7 @@ namespace UnityScript.Lang
 
 		public int length { get { return m_Items.Count; } }
 
-		public object this[int index] { get { return m_Items[index]; } set { m_Items[index] = value; } }
+		public object this[int index] { get { return m_Items[index]; } }
 
 		public int Push(object value) { m_Items.Add(value); return m_Items.Count; }
 		public int push(object value) { return Push(value); }
