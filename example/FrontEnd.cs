@@ -9,14 +9,13 @@ public static class FrontEnd
 	{
 		GameObject cam = Build.Object("Main Camera", null, position, typeof(Camera));
 		cam.tag = "MainCamera";
-		FadeInOut fade = cam.AddComponent<FadeInOut>();
-		fade.FadeTexture = new Texture2D(1, 1) { name = "black" };
 		return cam;
 	}
 
 	public static void Logo()
 	{
 		GameObject cam = MainCamera(Vector3.zero);
+		cam.AddComponent<FadeInOut>().FadeTexture = new Texture2D(1, 1) { name = "black" };
 		Build.Audio(cam, "logo-sound", 3f);
 		LogoController logo = cam.AddComponent<LogoController>();
 		logo.balf = cam.AddComponent<BloomAndLensFlares>();
@@ -27,7 +26,7 @@ public static class FrontEnd
 
 	public static void Loading()
 	{
-		MainCamera(Vector3.zero).GetComponent<FadeInOut>().Alpha = 0f;
+		MainCamera(Vector3.zero);
 		Build.Object("Progress", null, Vector3.zero, typeof(GUIText), typeof(DownloadingProgress));
 	}
 
@@ -42,8 +41,7 @@ public static class FrontEnd
 
 	public static void Menu()
 	{
-		GameObject cam = MainCamera(new Vector3(0, 0, -10));
-		cam.GetComponent<FadeInOut>().Alpha = 0f;
+		MainCamera(new Vector3(0, 0, -10));
 		Build.Object("MenuController", null, Vector3.zero, typeof(SwitchQualitySettings), typeof(AudioController));
 		GameObject music = Build.Object("Music", null, Vector3.zero);
 		Build.Audio(Build.Object("Theme", music.transform, Vector3.zero), "theme", 120f);
@@ -65,9 +63,7 @@ public static class FrontEnd
 	/// <summary>After the last chamber: a click opens the studio site, Tab goes back to the menu.</summary>
 	public static void Finish()
 	{
-		GameObject cam = MainCamera(new Vector3(0, 0, -10));
-		cam.GetComponent<FadeInOut>().Alpha = 0f;
-		cam.AddComponent<MouseProjectileSpawner>();
+		MainCamera(new Vector3(0, 0, -10)).AddComponent<MouseProjectileSpawner>();
 		GameObject title = Build.Box("Finish title", null, Vector3.zero, new Vector3(8, 4, 1), 0, false);
 		title.AddComponent<FinishTitle>();
 	}
