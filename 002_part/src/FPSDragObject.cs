@@ -250,7 +250,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 
 			yield return null;
 		}
-		if ((bool)HoldObject) this.LostObjectTooFar();
+		this.LostObjectTooFar();
 		FPSScript.StartCoroutine_Auto(FPSScript.ShowGun(true));
 	}
 

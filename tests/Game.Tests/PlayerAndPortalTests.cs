@@ -243,6 +243,17 @@ public class PlayerAndPortalTests
 		Play.Turn(150, 1);
 		Host.Frames(3);
 		Assert.False(drag.IsHolderAssigned());
+
+		// Destroyed while held: the next cube is taken up as the first was.
+		Play.PickUp(cube);
+		Host.Seconds(0.3f);
+		Assert.True(drag.IsHolderAssigned());
+		Object.Destroy(cube);
+		Host.Frames(2);
+		GameObject second = Chamber.CompanionCube("Second cube", player.position + player.forward - Vector3.up * 0.65f);
+		Play.PickUp(second);
+		Host.Seconds(0.3f);
+		Assert.True(second.GetComponent<DragObject>().IsHolderAssigned());
 	}
 
 	[Fact]
