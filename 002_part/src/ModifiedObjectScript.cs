@@ -87,10 +87,10 @@ public class ModifiedObjectScript : MonoBehaviour
 			ChildrenColliders = (Array)GetComponentsInChildren(typeof(Collider));
 			// Portal-layer colliders become triggers while the clone is spawned, so the copy
 			// appearing at the mirrored position does not push against the original; they are set
-			// back to solid below.
+			// back to solid below. An object that already has its clone keeps them solid.
 			foreach (Collider childCollider in ChildrenColliders)
 			{
-				if (IsPortalLayer(childCollider.gameObject))
+				if (!ClonedObject && IsPortalLayer(childCollider.gameObject))
 				{
 					childCollider.isTrigger = true;
 				}
