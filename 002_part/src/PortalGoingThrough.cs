@@ -66,7 +66,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 				{
 					// A returning player that already carries the script is retagged and has
 					// Teleported cleared only when its stored Portal is this one.
-					if ( other.gameObject.tag == "Player" && ModifiedFpsScript_Script.Portal == (transform.parent as UnityEngine.Component).gameObject )
+					if ( other.gameObject.tag == "Player" && ModifiedFpsScript_Script.Portal == transform.parent )
 					{
 						other.gameObject.tag = "PlayerTemp";
 						ModifiedFpsScript_Script.Teleported = false;
@@ -137,7 +137,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 				ModifiedFpsScript_Script = (ModifiedFpsScript)other.gameObject.GetComponent( "ModifiedFpsScript" );
 				if ( ModifiedFpsScript_Script )
 				{
-					if ( other.gameObject.tag == "Player" && ModifiedFpsScript_Script.Portal == (transform.parent as UnityEngine.Component).gameObject )
+					if ( other.gameObject.tag == "Player" && ModifiedFpsScript_Script.Portal == transform.parent )
 					{
 						other.gameObject.tag = "PlayerTemp";
 						ModifiedFpsScript_Script.Teleported = false;
