@@ -37,7 +37,7 @@ public class PortalOnSide : MonoBehaviour {
 			CenterPoint = DefaultNonDefinedVector;
 			oldHandlerPosition = Handler.position;
 			// Forces the centre raycast to run again after a new normal is found.
-			oldIsCentered = !isCentered;
+			oldIsCentered = false;
 			// Calculating Side Normal
 			RaycastHit[] hits = null;
 			hits = Physics.RaycastAll(Handler.position, Handler.up);

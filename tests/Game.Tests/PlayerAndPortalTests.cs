@@ -288,6 +288,16 @@ public class PlayerAndPortalTests
 		Near(Vector3.right, side.SideNormal, 1e-4f);
 		Near(new Vector3(-9.7f, 1.6f, 0.5f), side.CenterPoint, 1e-3f);
 
+		// Its handle moved and put back while centring is off, then centring on: the centre is found again.
+		side.isCentered = false;
+		side.Handler.position += Vector3.up;
+		Host.Frame();
+		side.Handler.position -= Vector3.up;
+		Host.Frame();
+		side.isCentered = true;
+		Host.Frame();
+		Near(new Vector3(-9.7f, 1.6f, 0.5f), side.CenterPoint, 1e-3f);
+
 		// Walking into the trigger opens portal 1 there, facing the room.
 		Play.WalkTo(new Vector3(-5.5f, 0.9f, 0.5f));
 		Assert.True(Pcc.portal1isON);
