@@ -71,9 +71,8 @@ public class PortalsStuff : MonoBehaviour
         int id = object_.gameObject.GetInstanceID();
         iZone zoneObject = this.GetObjectFromZone(id, zone_);
 
-        // A stale entry whose collider is gone is treated as absent. It is replaced by a new one,
-        // and the Add does not throw because the same key is still present only in the branch
-        // below.
+        // A stale entry whose collider is gone is treated as absent. It is replaced by a new one
+        // under the same key, which may still be present until the cleanup drops it.
         if (zoneObject == null || !zoneObject.@object)
         {
             // A Remove for an object not tracked in this zone is ignored, so it never creates an
@@ -85,16 +84,16 @@ public class PortalsStuff : MonoBehaviour
             switch (zone_)
             {
                 case Zone.Inside:
-                    InsideZone.Add(id, zoneObject);
+                    InsideZone[id] = zoneObject;
                     break;
                 case Zone.Outside:
-                    OutsideZone.Add(id, zoneObject);
+                    OutsideZone[id] = zoneObject;
                     break;
                 case Zone.Ignore:
-                    IgnoreZone.Add(id, zoneObject);
+                    IgnoreZone[id] = zoneObject;
                     break;
                 case Zone.Block:
-                    BlockZone.Add(id, zoneObject);
+                    BlockZone[id] = zoneObject;
                     break;
             }
 

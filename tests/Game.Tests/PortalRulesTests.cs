@@ -34,6 +34,13 @@ public class PortalRulesTests
 		Assert.Equal(Zone.Inside, zoneFor(new[] { Zone.Inside, Zone.Outside, Zone.Ignore }));
 		Assert.Equal(Zone.Ignore, zoneFor(new[] { Zone.Ignore }));
 		Assert.Equal("gone", zoneFor(new Zone[0]));
+
+		// A tracked collider destroyed and its object back in the zone with a new one before the cleanup.
+		stuff.AddToZone(body, Zone.Inside, Status.Modified);
+		GameObject bodyObject = body.gameObject;
+		UnityEngine.Object.DestroyImmediate(body);
+		body = bodyObject.AddComponent<BoxCollider>();
+		Assert.Equal(Zone.Inside, zoneFor(new[] { Zone.Inside }));
 	}
 
 	[Fact]
