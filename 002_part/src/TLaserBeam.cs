@@ -209,9 +209,12 @@ public class TLaserBeam : MonoBehaviour
         }
         else
         {
-            // An inactive beam removes its helper box and child chain and draws nothing.
+            // An inactive beam removes its helper box and child chain and draws nothing, its
+            // pointer and sparks included.
             DestroyOldTeleportingBox();
             DestroyChild();
+            if (pointer) pointer.renderer.enabled = false;
+            if (sparks) sparks.particleEmitter.emit = false;
             EndType = cUnknown;
             EndObject = null;
             lRenderer.SetPosition(1, Vector3.zero);

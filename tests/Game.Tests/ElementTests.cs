@@ -325,6 +325,20 @@ public class ElementTests
 		Assert.Equal(2, beam.EndType);
 		Assert.Equal(Green, Light("Laser acceptor", "Lamp", "Lightening-Material").color);
 
+		// Switched off, the beam draws nothing and its pointer and sparks go out; switched on, they come back.
+		TObject laser = Element("Laser");
+		GameObject pointer = Find("Laser/LaserBeam/Pointer"), sparks = Find("Laser/LaserBeam/Sparks");
+		Assert.True(pointer.renderer.enabled && sparks.particleEmitter.emit);
+		laser.Active = false;
+		laser.StateUpdate();
+		Host.Frame();
+		Assert.Equal(0f, Host.LinePosition(line, 1).y);
+		Assert.False(pointer.renderer.enabled || sparks.particleEmitter.emit);
+		laser.Active = true;
+		laser.StateUpdate();
+		Host.Frame();
+		Assert.True(pointer.renderer.enabled && sparks.particleEmitter.emit);
+
 		Place(new Vector3(30, 0.9f, 2));
 		Assert.True(Host.LinePosition(line, 1).y < 8f);
 		Assert.False(acceptor.Active);
