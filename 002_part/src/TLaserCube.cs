@@ -44,6 +44,7 @@ public class TLaserCube : MonoBehaviour
 			Enabled = true;
 		
 		var flareIndex = 0;
+		var oldWidthValue = WidthValue;
 		if (Enabled)
 		{
 			flareIndex = 0;
@@ -89,9 +90,9 @@ public class TLaserCube : MonoBehaviour
 			}
 		}
 		
-		// Geometry is rewritten only while a fade is in progress; once the fade finishes, the last
-		// values are kept.
-		if (Enabled && WidthValue < 1 || !Enabled && WidthValue > 0)
+		// Geometry is rewritten only while a fade is in progress, the frame that reaches full or
+		// zero included; once the fade finishes, the last values are kept.
+		if (Enabled && oldWidthValue < 1 || !Enabled && oldWidthValue > 0)
 		{
 			flareIndex = 0;
 			foreach (Transform Flare in Flares)

@@ -366,6 +366,16 @@ public class ElementTests
 		Assert.Equal(1, sent.StartType);
 		Assert.Equal(sent.transform, sent.pointer.transform.parent);
 		Assert.Equal(sent.gameObject, beam.Child);
+
+		// Locked and unlocked again at 0.03 s a frame, its flares and light fade in all the way.
+		Host.FrameTime = 0.03f;
+		cube.SendMessage("LockLaserCube");
+		Host.Seconds(0.3f);
+		cube.SendMessage("UnlockLaserCube");
+		Host.Seconds(0.3f);
+		TLaserCube lit = cube.GetComponent<TLaserCube>();
+		Assert.Equal(2f, lit.InnerLight.light.intensity, 3);
+		Assert.Equal(0.4f, Host.LinePosition(lit.Flares[0].GetComponent<LineRenderer>(), 0).x, 3);
 	}
 
 	/// <summary>The player with the gun, standing in the hall.</summary>
