@@ -34,13 +34,13 @@ public class ab : MonoBehaviour
             this.PrevState = this.CurrentState;
             if (this.PingPong)
             {
-                // The range is Length - 1. With 3 entries, ping-pong gives 0,1,2,1,0, while Repeat
-                // gives only 0,1,0,1 and never reaches the last entry.
+                // Ping-pong runs over Length - 1 and Repeat over Length, so with 3 entries they
+                // give 0,1,2,1,0 and 0,1,2,0,1,2.
                 this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
             }
             else
             {
-                this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) (this.Rotations.Length - 1));
+                this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) this.Rotations.Length);
             }
             this.ActionTime = 0f;
             this.BeginRotation = true;

@@ -41,21 +41,23 @@ public class ab_RotateMapPart : MonoBehaviour
             PCScript.DestroyPortal(1, true);
             PCScript.DestroyPortal(2, true);
 
-            // State advances every rendered frame while active. ActionTime restarts at 0 each
-            // frame, so each frame sets only a small fraction of the Lerp between neighbouring
-            // entries.
-            this.Step++;
-            this.PrevState = this.CurrentState;
-            if (this.PingPong)
+            // State advances to the next entry once the turn to the current one is complete, so
+            // the part turns smoothly from entry to entry, two seconds each, while held.
+            if (this.ActionTime == 0f || this.ActionTime == 1f)
             {
-                // The range is Length - 1, the same as in ab.
-                this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
+                this.Step++;
+                this.PrevState = this.CurrentState;
+                if (this.PingPong)
+                {
+                    // The range is Length - 1 for ping-pong and Length for Repeat, the same as in ab.
+                    this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
+                }
+                else
+                {
+                    this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) this.Rotations.Length);
+                }
+                this.ActionTime = 0f;
             }
-            else
-            {
-                this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) (this.Rotations.Length - 1));
-            }
-            this.ActionTime = 0f;
             this.ActionTime += (Time.deltaTime / 2f);
             this.ActionTime = Mathf.Clamp01(this.ActionTime);
             Vector3 angle = Vector3.Lerp(this.Rotations[this.PrevState], this.Rotations[this.CurrentState], this.ActionTime);

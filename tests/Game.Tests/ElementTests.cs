@@ -483,6 +483,15 @@ public class ElementTests
 		Find("Switcher ab").SendMessage("Press");
 		Host.Seconds(2.1f);
 		Assert.Equal(45f, Find("Turning panel ab").transform.eulerAngles.z, 1);
+		// Without ping-pong it goes on to its last entry, then starts over.
+		Find("Map part ab").GetComponent<ab>().PingPong = false;
+		foreach (float z in new[] { 90f, 0f })
+		{
+			Host.Seconds(0.7f);
+			Find("Switcher ab").SendMessage("Press");
+			Host.Seconds(2.1f);
+			Assert.True(Vector3.Angle(Quaternion.Euler(0, 0, z) * Vector3.right, Find("Turning panel ab").transform.right) < 0.1f, "at " + z);
+		}
 
 		Transform turning = Find("Turning panel rotating").transform;
 		Find("Switcher rotate").SendMessage("Press");
@@ -490,10 +499,22 @@ public class ElementTests
 		Quaternion during = turning.rotation;
 		Host.Seconds(0.5f);
 		Assert.NotEqual(during, turning.rotation);
+		// Held, it turns smoothly: halfway to its next entry after a second.
+		Assert.InRange(turning.eulerAngles.y, 43f, 47f);
 		Host.Seconds(1.5f);
 		Quaternion after = turning.rotation;
 		Host.Seconds(0.5f);
 		Assert.Equal(after, turning.rotation);
+		// Held five seconds, it goes on through its last entry.
+		Find("Switcher rotate").GetComponent<TSwitcher>().WaitTime = 5;
+		Find("Switcher rotate").SendMessage("Press");
+		float nearest = 180;
+		for (int i = 0; i < 250; i++)
+		{
+			Host.Frame();
+			nearest = Mathf.Min(nearest, Vector3.Angle(-Vector3.forward, turning.forward));
+		}
+		Assert.True(nearest < 1f, "nearest " + nearest);
 	}
 
 	[Fact]
