@@ -1003,7 +1003,7 @@ public class PortalColisionController : MonoBehaviour {
             {
                 foreach (DictionaryEntry tmpDictionary in IgnoredWalls_P1) {
                     _collider =  tmpDictionary.Value as Collider; 
-                    Physics.IgnoreCollision(Iobject1.@object, _collider);
+                    if (_collider) Physics.IgnoreCollision(Iobject1.@object, _collider);
                 }
             } else if (Iobject1.zone == Zone.Ignore)
             {
@@ -1012,7 +1012,7 @@ public class PortalColisionController : MonoBehaviour {
                 if (ModifiedObjectScript_Script) 
                     foreach (DictionaryEntry tmpDictionary in IgnoredWalls_P1) {
                         _collider =  tmpDictionary.Value as Collider; 
-                        Physics.IgnoreCollision(Iobject1.@object, _collider); 
+                        if (_collider) Physics.IgnoreCollision(Iobject1.@object, _collider); 
                     }
             }
 
@@ -1090,7 +1090,7 @@ public class PortalColisionController : MonoBehaviour {
             {
                 foreach (DictionaryEntry tmpDictionary in IgnoredWalls_P2) {
                     _collider =  tmpDictionary.Value as Collider; 
-                    Physics.IgnoreCollision(Iobject1.@object, _collider);
+                    if (_collider) Physics.IgnoreCollision(Iobject1.@object, _collider);
 
                 }
             } else if (Iobject1.zone == Zone.Ignore)
@@ -1100,7 +1100,7 @@ public class PortalColisionController : MonoBehaviour {
                 if (ModifiedObjectScript_Script) 
                     foreach (DictionaryEntry tmpDictionary in IgnoredWalls_P2) { 
                         _collider =  tmpDictionary.Value as Collider; 
-                        Physics.IgnoreCollision(Iobject1.@object, _collider); 
+                        if (_collider) Physics.IgnoreCollision(Iobject1.@object, _collider); 
                     }
             }
 
