@@ -54,7 +54,7 @@ public static class Chamber
 	/// <summary>A portal-able panel on the west wall that opens a portal at its centre, facing the room.</summary>
 	static GameObject PredefinedPanel(string name, Vector3 position)
 	{
-		GameObject panel = Wall(name, position, new Vector3(0.3f, 3.2f, 2f), Portalable);
+		GameObject panel = Wall(name, position, new Vector3(0.3f, 3.2f, 2.4f), Portalable);
 		GameObject handler = global::Build.Object("Handler", null, position + new Vector3(1.5f, 0, 0));
 		handler.transform.rotation = Quaternion.FromToRotation(Vector3.up, -Vector3.right);
 		handler.AddComponent<HandlerIcon>();

@@ -162,8 +162,8 @@ public class PortalPlacementCheck : MonoBehaviour {
 		Shift = 19.5f;
 		// The box grows in ten steps toward 19.5 units, moving the centre each time; any failure
 		// stops the search.
-		for (float r = 0.1f; r <= 1; r += 0.1f) {
-			Center = GetNewCenterShiftingBoxFromPoints(Center, (Shift * r));
+		for (int step = 1; step <= 10; step++) {
+			Center = GetNewCenterShiftingBoxFromPoints(Center, (Shift * step / 10));
 			if (Center == new Vector2(FaultPoint.x, FaultPoint.y))
 				return (FaultPoint);
 		}

@@ -97,10 +97,11 @@ public class PlayerAndPortalTests
 		Assert.True(Play.Walker.AllowRedPortal && Play.Walker.AllowGreenPortal);
 		Assert.False(GameObject.Find("Gun on stand"));
 
-		// On the wide east wall the portal stands where the ray hit, facing the room.
+		// On the wide east wall the portal stands where the ray hit, facing the room, raised just enough for
+		// its full box (2.925 high) to clear the floor.
 		Play.Shoot(1, new Vector3(10, 1.4f, 1));
 		Assert.True(Pcc.portal1isON);
-		Near(new Vector3(10, 1.4f, 1), Pcc.portal1.position, 0.05f);
+		Near(new Vector3(10, 1.4625f, 1), Pcc.portal1.position, 0.01f);
 		Near(-Vector3.right, Pcc.portal1.up, 1e-3f);
 		Assert.NotNull(GameObject.Find("Portal_Shadow_Main"));
 		Assert.Contains(Pcc.IgnoredWalls_P1.Values.Cast<Collider>(), c => c.name == "Wall East");
