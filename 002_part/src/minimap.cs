@@ -45,12 +45,13 @@ public class minimap : MonoBehaviour
         if (this.camera)
         {
             // When no target is assigned, the camera renders into its own texture of
-            // renderTextureSize, forced to a square aspect.
+            // renderTextureSize and renderTextureFormat with a 16-bit depth buffer, forced to a
+            // square aspect.
             if (!this.camera.targetTexture)
             {
                 if (!this.renderTarget)
                 {
-                    minimap.renderTarget = new RenderTexture((int) this.renderTextureSize.x, (int) this.renderTextureSize.y, ((int) this.renderTextureFormat));
+                    minimap.renderTarget = new RenderTexture((int) this.renderTextureSize.x, (int) this.renderTextureSize.y, 16, this.renderTextureFormat);
                     this.renderTarget.hideFlags = HideFlags.DontSave;
                 }
                 this.camera.targetTexture = this.renderTarget;

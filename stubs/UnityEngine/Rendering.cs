@@ -81,9 +81,10 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 
 		public int depth { get; set; }
+		public RenderTextureFormat format { get; private set; }
 		public bool isPowerOfTwo { get; set; }
 		public bool isCubemap { get; set; }
 		/// <summary>The faces a camera rendered into it, one bit each; host-side record.</summary>

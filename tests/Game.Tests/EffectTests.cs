@@ -126,6 +126,7 @@ public class EffectTests
 		GuiDraw drawn = Host.GuiDrawn.Single(d => d.texture == minimapCamera.targetTexture);
 		Assert.Equal(new Rect(0, 0, 256, 256).ToString(), drawn.rect.ToString());
 		Assert.Equal(256, minimapCamera.targetTexture.width);
+		Assert.Equal(16, minimapCamera.targetTexture.depth);
 
 		Game.Open(Game.Finish);
 		Host.Frame();
