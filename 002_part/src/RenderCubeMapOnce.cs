@@ -14,13 +14,13 @@ public class RenderCubeMapOnce : MonoBehaviour
     private Camera cam;
     private RenderTexture rtex;
     /// <summary>
-    /// oldLevel starts at its default value, so a quality setting that differs from it triggers the
-    /// first render in LateUpdate.
+    /// oldLevel starts below every quality level, so the first LateUpdate always renders.
     /// </summary>
     private QualityLevel oldLevel;
     public RenderCubeMapOnce()
     {
         this.cubemapSize = 0x80;
+        this.oldLevel = (QualityLevel) (-1);
     }
     public void Start()
     {
