@@ -81,7 +81,8 @@ public class TCubeGenerator : MonoBehaviour {
 				GeneratedCubeName = GeneratedCube.name ;
 			}else {
 				print("This object could not be generated") ;
-				// An unknown kind returns before busy is cleared, so later requests only queue.
+				// An unknown kind generates nothing and leaves the generator free for later requests.
+				busy = false ;
 				return ;
 			}
 
