@@ -59,11 +59,12 @@ public class minimap : MonoBehaviour
             }
             else
             {
-                // An existing target is adopted, and its size is copied back into the fields.
+                // An existing target is adopted, and its size and format are copied back into the
+                // fields.
                 minimap.renderTarget = this.camera.targetTexture;
                 this.renderTextureSize.x = this.camera.targetTexture.width;
                 this.renderTextureSize.y = this.camera.targetTexture.height;
-                this.renderTextureFormat = ((RenderTextureFormat) this.camera.targetTexture.depth);
+                this.renderTextureFormat = this.camera.targetTexture.format;
             }
         }
         minimap.GetMaskMaterial();
