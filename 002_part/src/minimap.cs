@@ -100,6 +100,18 @@ public class minimap : MonoBehaviour
     }
 
     /// <summary>
+    /// Releases the texture init made (an adopted target stays with its camera) and the mask material.
+    /// </summary>
+    public void OnDestroy()
+    {
+        if (this.renderTarget && this.renderTarget.hideFlags == HideFlags.DontSave)
+        {
+            UnityEngine.Object.DestroyImmediate(this.renderTarget);
+        }
+        UnityEngine.Object.DestroyImmediate(this.maskMat);
+    }
+
+    /// <summary>
     /// Without a mask material, nothing is blitted to dest.
     /// </summary>
     public void OnRenderImage(RenderTexture source, RenderTexture dest)
