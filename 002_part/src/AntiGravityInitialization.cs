@@ -78,6 +78,11 @@ public class AntiGravityInitialization : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(TeleZone.gameObject);
 		}
+		// The cloned tube's own material copy goes with it.
+		if ((bool)TeleSharedMaterial)
+		{
+			UnityEngine.Object.Destroy(TeleSharedMaterial);
+		}
 		TAntiGravity component = GetComponent<TAntiGravity>();
 		if ((bool)component)
 		{
