@@ -119,7 +119,10 @@ public class RenderCubeMap : MonoBehaviour
     }
     public void OnDisable()
     {
-        UnityEngine.Object.DestroyImmediate(this.cam);
+        if (this.cam)
+        {
+            UnityEngine.Object.DestroyImmediate(this.cam.gameObject);
+        }
         UnityEngine.Object.DestroyImmediate(this.rtex);
     }
 }

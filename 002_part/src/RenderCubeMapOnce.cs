@@ -93,7 +93,10 @@ public class RenderCubeMapOnce : MonoBehaviour
     }
     public void OnDisable()
     {
-        UnityEngine.Object.DestroyImmediate(this.cam);
+        if (this.cam)
+        {
+            UnityEngine.Object.DestroyImmediate(this.cam.gameObject);
+        }
         UnityEngine.Object.DestroyImmediate(this.rtex);
     }
 }
