@@ -39,7 +39,7 @@ public class LogoController : MonoBehaviour {
     // Effects animate only between 2 and 6 seconds after the scene starts.
     FrameTime = Time.time - SceneTime - CommonDelay;
     if(FrameTime >= 0f && FrameTime <= 4f) {
-      // Cosine ease from 1 down to 0 over the 4 seconds, e.g. 0.5 at 2 seconds.
+      // Cosine dip from 1 down to 0 at 2 seconds, as the boom plays, and back to 1 at 4 seconds.
       float m = (Mathf.Cos(Mathf.Deg2Rad * FrameTime * 90) + 1f) / 2f;
       
       balf.lensflareThreshhold = m;
