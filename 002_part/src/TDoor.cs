@@ -12,7 +12,7 @@ public class TDoor : MonoBehaviour {
 	int cEnabled = 1;
 	int cDisabled = 2;
 
-	Color YellowColor = new Color(0f,0.85f,0f);
+	Color YellowColor = Color.yellow;
 	Color GreenColor = new Color (0f,.85f,0f);
 	Color RedColor = Color.red;
 	public bool UserInBackZone ;
