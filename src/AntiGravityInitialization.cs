@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -37,7 +36,7 @@ public class AntiGravityInitialization : MonoBehaviour
 		PartCloned = transform.Find("PartCloned");
 		// Tube and Zone are looked up only under PartOriginal. Later methods use them without
 		// checks.
-		if ((bool)PartOriginal)
+		if (PartOriginal)
 		{
 			Tube = PartOriginal.Find("Tube");
 			Zone = PartOriginal.Find("Zone");
@@ -70,35 +69,35 @@ public class AntiGravityInitialization : MonoBehaviour
 	public virtual void DestroyTeleportedStuff()
 	{
 		// Destroy is deferred, so the clones still exist until the end of the frame.
-		if ((bool)TeleTube)
+		if (TeleTube)
 		{
 			UnityEngine.Object.Destroy(TeleTube.gameObject);
 		}
-		if ((bool)TeleZone)
+		if (TeleZone)
 		{
 			UnityEngine.Object.Destroy(TeleZone.gameObject);
 		}
 		// The cloned tube's own material copy goes with it.
-		if ((bool)TeleSharedMaterial)
+		if (TeleSharedMaterial)
 		{
 			UnityEngine.Object.Destroy(TeleSharedMaterial);
 		}
-		TAntiGravity component = GetComponent<TAntiGravity>();
-		if ((bool)component)
+		TAntiGravity antiGravity = GetComponent<TAntiGravity>();
+		if (antiGravity)
 		{
 			// Cleared so TAntiGravity stops spinning a tube that is being removed.
-			component.TelepotedTube = null;
+			antiGravity.TelepotedTube = null;
 		}
 	}
 
 	public virtual void DestroyTeleportStuff()
 	{
-		if ((bool)Box)
+		if (Box)
 		{
 			// DestroyImmediate makes the later bool checks false within the same frame.
 			UnityEngine.Object.DestroyImmediate(Box);
 		}
-		if ((bool)TeleBox)
+		if (TeleBox)
 		{
 			UnityEngine.Object.DestroyImmediate(TeleBox);
 		}
@@ -107,7 +106,7 @@ public class AntiGravityInitialization : MonoBehaviour
 
 	public virtual void MoveTeleportBox(Vector3 pnt)
 	{
-		if ((bool)Box)
+		if (Box)
 		{
 			// Keeps the box 0.05 past the hit point along the beam direction.
 			Box.transform.position = pnt + transform.up * 0.05f;
@@ -131,12 +130,12 @@ public class AntiGravityInitialization : MonoBehaviour
 		if (hitInfo.transform.gameObject.layer == 4)
 		{
 			// The box is created once and afterwards only follows the hit point.
-			if ((bool)Box)
+			if (Box)
 			{
 				MoveTeleportBox(hitInfo.point);
 				return;
 			}
-			Box = new GameObject(RuntimeServices.op_Addition(transform.name, "_box"));
+			Box = new GameObject(transform.name + "_box");
 			Box.layer = 2;
 			Box.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 			Box.transform.position = hitInfo.point + transform.up * 0.05f;
@@ -171,7 +170,7 @@ public class AntiGravityInitialization : MonoBehaviour
 		RaycastHit hit = default(RaycastHit);
 		// Casts from the clone with the same layer mask. On a miss, the clones keep the size
 		// copied from the originals.
-		if (Physics.Raycast(PartCloned.position, PartCloned.up, out hit, float.PositiveInfinity, (int)raycast.Layers))
+		if (Physics.Raycast(PartCloned.position, PartCloned.up, out hit, float.PositiveInfinity, raycast.Layers))
 		{
 			Vector3 tubePosition = TeleTube.localPosition;
 			tubePosition.y = hit.distance / 2f;
@@ -187,11 +186,11 @@ public class AntiGravityInitialization : MonoBehaviour
 			TeleZone.localScale = zoneScale;
 			TeleSharedMaterial.mainTextureScale = new Vector2(1f, hit.distance / 2f);
 		}
-		TAntiGravity component = GetComponent<TAntiGravity>();
-		if ((bool)component)
+		TAntiGravity antiGravity = GetComponent<TAntiGravity>();
+		if (antiGravity)
 		{
 			// Lets TAntiGravity spin the cloned tube along with the main one.
-			component.TelepotedTube = TeleTube.gameObject;
+			antiGravity.TelepotedTube = TeleTube.gameObject;
 		}
 	}
 }

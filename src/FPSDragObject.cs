@@ -24,11 +24,10 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 
 	public virtual void Start () 
 	{
-		FPSScript = ((UnityEngine.Component)((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof( FpsWalker ))) as FpsWalker;
-		Body = ((UnityEngine.Component)this).transform;
-		Eyes = ((UnityEngine.Component)((UnityEngine.Component)this).transform).transform.Find("PlayerEyes");
-		UnityEngine.GameObject tempObj = (UnityEngine.GameObject)UnityEngine.GameObject.FindWithTag("PortalController");
-		PCScript = (PortalColisionController)tempObj.GetComponent("PortalColisionController");
+		FPSScript = transform.GetComponent(typeof( FpsWalker )) as FpsWalker;
+		Body = transform;
+		Eyes = transform.Find("PlayerEyes");
+		PCScript = (PortalColisionController)UnityEngine.GameObject.FindWithTag("PortalController").GetComponent("PortalColisionController");
 		Use = false;
 	}
 	
@@ -56,7 +55,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 			int big = 2560;
 			int shadow = 524561;			
 			int shadow2 = 524545;							
-			UnityEngine.Ray ray = cam.ScreenPointToRay((new UnityEngine.Vector3( ((float)((float)UnityEngine.Screen.width) / ((float)2)),  ((float)(UnityEngine.Screen.height / 2)),  ((float)0))));
+			UnityEngine.Ray ray = cam.ScreenPointToRay(new UnityEngine.Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2, 0));
 			float range1 = 1.8f;			
 			float ray1_dist = range1;
 			float ray2_dist=0;
@@ -75,13 +74,13 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 					return;
 				}
 
-				if ((hit.transform.gameObject.layer == 4)&&(((UnityEngine.Object)hit.transform).name == "Portal_Shadow_Main")) 
+				if ((hit.transform.gameObject.layer == 4)&&(hit.transform.name == "Portal_Shadow_Main")) 
 				{
 					UnityEngine.Vector3 ray2_wormhole = new UnityEngine.Vector3();
 					UnityEngine.Vector3 ray2_dir = new UnityEngine.Vector3();
 					if (PCScript.portal1isON&&PCScript.portal2isON) 
 					{
-						big_portal_color = ((UnityEngine.Component)hit.transform).gameObject.tag;						
+						big_portal_color = hit.transform.gameObject.tag;						
 						if (big_portal_color == "Portal1") 
 						{
 							ray2_wormhole = PCScript.Reflection1To2.MultiplyPoint3x4(hit.point);
@@ -111,7 +110,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 							int i = 0;
 							while (i < hitColliders2.Length) 
 							{
-								if (((UnityEngine.Component)hitColliders2[i]).gameObject.layer == 9) {
+								if (hitColliders2[i].gameObject.layer == 9) {
 									i++;
 									continue;
 								}
@@ -121,7 +120,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 									objects.Remove(obj.GetInstanceID());
 									objectsSource.Remove(obj.GetInstanceID());
 								}
-								objects.Add(obj.GetInstanceID(),((UnityEngine.Component)obj).gameObject);
+								objects.Add(obj.GetInstanceID(),obj.gameObject);
 								objectsSource.Add(obj.GetInstanceID(),false);
 								i += 1;
 							}
@@ -140,7 +139,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 					obj2=hitColliders[i].attachedRigidbody;
 					if (!(objects.ContainsKey(obj2.GetInstanceID())))
 					{
-						objects.Add(obj2.GetInstanceID(),((UnityEngine.Component)obj2).gameObject);
+						objects.Add(obj2.GetInstanceID(),obj2.gameObject);
 						objectsSource.Add(obj2.GetInstanceID(),true);
 					}
 					i += 1;
@@ -157,12 +156,12 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 			UnityEngine.Vector3 mod_point;
 								
 
-			System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator) objects.GetEnumerator();
+			System.Collections.IEnumerator enumerator = objects.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				tmp=((System.Collections.DictionaryEntry) enumerator.Current);
 				ourObj2=tmp.Value as UnityEngine.GameObject;
-				if (Boo.Lang.Runtime.RuntimeServices.ToBool(objectsSource[tmp.Key]))
+				if ((bool)objectsSource[tmp.Key])
 				{
 
 					rayLen=(ourObj2.transform.position-Eyes.position).magnitude;				
@@ -177,11 +176,11 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 						else 
 						{
 							FindScript = (ModifiedObjectScript)ourObj2.GetComponent("ModifiedObjectScript");
-							if (((bool)FindScript)&&FindScript.ClonedObject) 
-								if (!(((bool)ourObj))||(((UnityEngine.Object)ourObj.transform != (UnityEngine.Object)FindScript.ClonedObject)))
+							if (FindScript&&FindScript.ClonedObject) 
+								if (!ourObj||(ourObj.transform != FindScript.ClonedObject))
 								{
-									ourObj = ((UnityEngine.Component)FindScript.ClonedObject).gameObject;						
-									if (((UnityEngine.Component)FindScript.Portal).tag == "Portal1") portal_pos=1; else portal_pos=2;					
+									ourObj = FindScript.ClonedObject.gameObject;						
+									if (FindScript.Portal.tag == "Portal1") portal_pos=1; else portal_pos=2;					
 								}
 							best_score = (ourObj2.transform.position-Eyes.position).magnitude;
 						}
@@ -215,7 +214,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 			
 			objects.Clear();
 			objectsSource.Clear();
-			if (((bool)ourObj)&&(!(ourObj.CompareTag("Deleted"))))
+			if (ourObj&&(!(ourObj.CompareTag("Deleted"))))
 			{
 				Holding = true;
 				FPSScript.StartCoroutine_Auto(FPSScript.ShowGun(false));
@@ -232,18 +231,18 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 	{
 		while(Holding) 
 		{
-			lAnchor = ((UnityEngine.Component)this).transform.InverseTransformDirection(Eyes.forward);
-			lAnchor.y = UnityEngine.Mathf.Clamp(((lAnchor.y / UnityEngine.Mathf.Clamp(lAnchor.z, 0.1f, (float)(1)))*distance+0.4f), -0.8f,1.35f);
+			lAnchor = transform.InverseTransformDirection(Eyes.forward);
+			lAnchor.y = UnityEngine.Mathf.Clamp(((lAnchor.y / UnityEngine.Mathf.Clamp(lAnchor.z, 0.1f, 1f))*distance+0.4f), -0.8f,1.35f);
 			lAnchor.z = distance;
 			
-			if (!(((bool)HoldObject))||HoldObject.CompareTag("Deleted")) break;
+			if (!HoldObject||HoldObject.CompareTag("Deleted")) break;
 			
-			HoldObject.SendMessage("SetAparams",((UnityEngine.Component)this).transform.TransformPoint(lAnchor),UnityEngine.SendMessageOptions.DontRequireReceiver);
-			HoldObject.SendMessage("SetRparams",((UnityEngine.Component)this).transform.rotation, UnityEngine.SendMessageOptions.DontRequireReceiver);							
+			HoldObject.SendMessage("SetAparams",transform.TransformPoint(lAnchor),UnityEngine.SendMessageOptions.DontRequireReceiver);
+			HoldObject.SendMessage("SetRparams",transform.rotation, UnityEngine.SendMessageOptions.DontRequireReceiver);							
 			if (!(StartHold))
 			{
 				
-				HoldObject.SendMessage("SetHparams",((UnityEngine.Component)((UnityEngine.Component)this).transform).gameObject,UnityEngine.SendMessageOptions.DontRequireReceiver);
+				HoldObject.SendMessage("SetHparams",gameObject,UnityEngine.SendMessageOptions.DontRequireReceiver);
 				HoldObject.SendMessage("TakeObject",null,UnityEngine.SendMessageOptions.DontRequireReceiver);
 				StartHold = true;
 			}
@@ -256,7 +255,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 
 	public virtual void LostObjectTooFar ()
 	{
-		if ((bool)this.HoldObject) 
+		if (this.HoldObject) 
 		{
 			HoldObject.SendMessage("LeaveObject",FPSScript.PlaneVelocity.normalized*2,UnityEngine.SendMessageOptions.DontRequireReceiver);
 			this.HoldObject=null;
@@ -267,7 +266,7 @@ public class FPSDragObject : UnityEngine.MonoBehaviour {
 
 	public virtual UnityEngine.Camera FindCamera ()
 	{
-		return ((UnityEngine.Camera)UnityEngine.Camera.main);
+		return UnityEngine.Camera.main;
 	}
 
 

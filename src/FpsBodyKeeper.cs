@@ -23,32 +23,32 @@ public class FpsBodyKeeper : UnityEngine.MonoBehaviour {
 	public virtual void OnTriggerEnter (UnityEngine.Collider other)
 	{
 		UnityEngine.Vector3 near_wall_v = UnityEngine.Vector3.zero;
-		if ((this.Collider1&&(((UnityEngine.Component)other).gameObject.layer==15))
-			||(this.Collider2&&(((UnityEngine.Component)other).gameObject.layer==16)))			
+		if ((this.Collider1&&(other.gameObject.layer==15))
+			||(this.Collider2&&(other.gameObject.layer==16)))			
 			near_wall_v = UnityEngine.Vector3.up;
-		if (((UnityEngine.Component)other).gameObject.layer==22)
-			near_wall_v=-((UnityEngine.Component)other).transform.right;			
+		if (other.gameObject.layer==22)
+			near_wall_v=-other.transform.right;			
 			
-		FPS_script.hitController.addVector(near_wall_v, ((UnityEngine.Component)other).gameObject.layer, UnityEngine.Time.deltaTime);
-		((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).transform.position = (((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).transform.position+(near_wall_v)*0.1f);
+		FPS_script.hitController.addVector(near_wall_v, other.gameObject.layer, UnityEngine.Time.deltaTime);
+		transform.parent.position = (transform.parent.position+(near_wall_v)*0.1f);
 	}
 
 	public virtual void OnTriggerStay (UnityEngine.Collider other)
 	{
 		UnityEngine.Vector3 near_wall_v = UnityEngine.Vector3.zero;
-		if ((this.Collider1&&(((UnityEngine.Component)other).gameObject.layer==15))
-			||(this.Collider2&&(((UnityEngine.Component)other).gameObject.layer==16)))											
+		if ((this.Collider1&&(other.gameObject.layer==15))
+			||(this.Collider2&&(other.gameObject.layer==16)))											
 			near_wall_v = UnityEngine.Vector3.up;
-		if (((UnityEngine.Component)other).gameObject.layer==22)
-			near_wall_v=-((UnityEngine.Component)other).transform.right;			
+		if (other.gameObject.layer==22)
+			near_wall_v=-other.transform.right;			
 
-		FPS_script.hitController.addVector(near_wall_v, ((UnityEngine.Component)other).gameObject.layer, UnityEngine.Time.deltaTime);
-		((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).transform.position = (((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).transform.position+(near_wall_v)*0.1f);
+		FPS_script.hitController.addVector(near_wall_v, other.gameObject.layer, UnityEngine.Time.deltaTime);
+		transform.parent.position = (transform.parent.position+(near_wall_v)*0.1f);
 	}
 
 	public virtual void Start ()
 	{
-		this.FPS_script = ((FpsWalker)((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).GetComponent(typeof( FpsWalker )));
+		this.FPS_script = ((FpsWalker)transform.parent.GetComponent(typeof( FpsWalker )));
 	}
 	
 }

@@ -7,7 +7,7 @@ public class FpsIcon : UnityEngine.MonoBehaviour {
 
 	public virtual void OnDrawGizmos ()
 	{
-		UnityEngine.Gizmos.DrawIcon(((UnityEngine.Component)((UnityEngine.Component)this).transform).transform.position+(new UnityEngine.Vector3(((float)0), ((float)0.2f), ((float)0))), "PlayerIcon.tif");
+		UnityEngine.Gizmos.DrawIcon(transform.position+(new UnityEngine.Vector3(0, 0.2f, 0)), "PlayerIcon.tif");
 	}
 	
 }

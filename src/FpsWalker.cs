@@ -876,7 +876,7 @@ public class FpsWalker : MonoBehaviour
         {
             foreach (ControllerColliderHit hit in xWalls)
             {
-                if ((object) hit == null || !hit.collider) continue;
+                if (hit == null || !hit.collider) continue;
                 float angle = Vector3.Angle(Vector3.up, hit.normal);
                 if (floorAngle > angle && angle <= 70 && hit.gameObject.tag != "slick") floorAngle = angle;
             }

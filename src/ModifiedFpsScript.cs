@@ -88,10 +88,10 @@ public class ModifiedFpsScript : MonoBehaviour
     public virtual void Init()
     {
         InitReflectionMatrixAndOtherStuff();
-        if (!((UnityEngine.Object) ClonedObject))
+        if (!ClonedObject)
         {
             OriginalCamera = transform.Find("PlayerEyes");
-            ClonedObject = new GameObject("" + name + " (FPS clone)");
+            ClonedObject = new GameObject(name + " (FPS clone)");
             ClonedObject.transform.position = reflection.MultiplyPoint(transform.position);
             ClonedObject.transform.rotation = ObjectRotation * transform.rotation;
             ClonedCamera = new GameObject("ClonedCamera", typeof (Camera));
@@ -130,7 +130,7 @@ public class ModifiedFpsScript : MonoBehaviour
             this.gameObject.tag = "PlayerTemp";
             Teleported = false;
         }
-        if ((UnityEngine.Object) ClonedObject)
+        if (ClonedObject)
         {
             ClonedObject.transform.position = reflection.MultiplyPoint3x4(transform.position);
             ClonedObject.transform.rotation = ObjectRotation * transform.rotation;
@@ -138,9 +138,9 @@ public class ModifiedFpsScript : MonoBehaviour
             ClonedCamera.transform.localRotation = OriginalCamera.transform.localRotation;
             if (!(PortalPlane.GetSide(transform.position)))
             {
-                if (!((UnityEngine.Object) Portal) || !((UnityEngine.Object) otherPortal))
+                if (!Portal || !otherPortal)
                     return;
-                if ((UnityEngine.Object) FPSDragScript.HoldObject)
+                if (FPSDragScript.HoldObject)
                 {
                     if (Portal.CompareTag("Portal1"))
                         FPSDragScript.HoldObject.SendMessage("RecalculateHandlerToPortal", 2,
@@ -238,7 +238,7 @@ public class ModifiedFpsScript : MonoBehaviour
 
     public virtual void OnDestroy()
     {
-        if ((UnityEngine.Object) ClonedObject)
+        if (ClonedObject)
             UnityEngine.Object.DestroyImmediate(ClonedObject);
         FPSScript.MaxTouchTime = 0.1f;
         Glasses.gameObject.layer = 0;

@@ -51,7 +51,7 @@ public class OutsideTriger : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter( UnityEngine.Collider other )
 	{
-		if ( ( (transform.parent as UnityEngine.Component).CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( (transform.parent as UnityEngine.Component).CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
+		if ( ( transform.parent.CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( transform.parent.CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
 		{
 			return;
 		}
@@ -104,7 +104,7 @@ public class OutsideTriger : UnityEngine.MonoBehaviour
 
 	public virtual void OnTriggerExit( UnityEngine.Collider other )
 	{
-		if ( ( (transform.parent as UnityEngine.Component).CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( (transform.parent as UnityEngine.Component).CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
+		if ( ( transform.parent.CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( transform.parent.CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
 		{
 			return;
 		}
@@ -121,7 +121,7 @@ public class OutsideTriger : UnityEngine.MonoBehaviour
 
 	public virtual void OnTriggerStay( UnityEngine.Collider other )
 	{
-		if ( ( (transform.parent as UnityEngine.Component).CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( (transform.parent as UnityEngine.Component).CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
+		if ( ( transform.parent.CompareTag( "Portal1" ) && PCScript.IgnoredWalls_P1.ContainsKey( other.GetInstanceID() ) ) || ( transform.parent.CompareTag( "Portal2" ) && PCScript.IgnoredWalls_P2.ContainsKey( other.GetInstanceID() ) ) )
 		{
 			return;
 		}

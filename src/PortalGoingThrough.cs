@@ -39,7 +39,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 			if ( InsideIT_Script )
 			{
 				InsideIT_Script.Deleted = false;
-				InsideIT_Script.Portal = (transform.parent as UnityEngine.Component).gameObject;
+				InsideIT_Script.Portal = transform.parent.gameObject;
 			}
 			if ( IgnoreIT_Script && IgnoreIT_Script.Portal == transform.parent )
 			{
@@ -114,7 +114,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 			if ( InsideIT_Script )
 			{
 				InsideIT_Script.Deleted = false;
-				InsideIT_Script.Portal = (transform.parent as UnityEngine.Component).gameObject;
+				InsideIT_Script.Portal = transform.parent.gameObject;
 			}
 			if ( IgnoreIT_Script && IgnoreIT_Script.Portal == transform.parent )
 			{
@@ -195,7 +195,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 				continue;
 			}
 			InsideIT IIT = (InsideIT)ol.gameObject.GetComponent( "InsideIT" );
-			if ( IIT && !IIT.Deleted && IIT.Portal == (transform.parent as UnityEngine.Component).gameObject )
+			if ( IIT && !IIT.Deleted && IIT.Portal == transform.parent.gameObject )
 			{
 				notInHere = false;
 				break;
@@ -205,7 +205,7 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 		ModifiedObjectScript_Script = (ModifiedObjectScript)MainObject.GetComponent( "ModifiedObjectScript" );
 		// For layer 11 bodies that are fully out, the modification scripts are removed unless
 		// IgnoreIT ties the body to this same portal.
-		if ( (other.transform as UnityEngine.Component).gameObject.layer == 11 )
+		if ( other.transform.gameObject.layer == 11 )
 		{
 			if ( notInHere )
 			{

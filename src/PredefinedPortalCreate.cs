@@ -15,7 +15,7 @@ public class PredefinedPortalCreate : MonoBehaviour
 	/// </summary>
 	public void OnTriggerEnter(Collider collider)
 	{
-		if ((double) this.OpenAfterDelay != 0.0)
+		if (this.OpenAfterDelay != 0f)
 		{
 			return;
 		}
@@ -23,10 +23,10 @@ public class PredefinedPortalCreate : MonoBehaviour
 		{
 			return;
 		}
-		if (((int) collider.gameObject.layer == 10) && ((bool) this.PredefinedPortal))
+		if ((collider.gameObject.layer == 10) && this.PredefinedPortal)
 		{
 			this.MakeItOnce = true;
-			this.PredefinedPortal.SendMessage("MakePortal", (object) 1);
+			this.PredefinedPortal.SendMessage("MakePortal", 1);
 		}
 	}
 	/// <summary>
@@ -35,18 +35,18 @@ public class PredefinedPortalCreate : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if (((double) this.OpenAfterDelay > 0.0) && ((double) this.Delay < (double) this.OpenAfterDelay))
+		if ((this.OpenAfterDelay > 0f) && (this.Delay < this.OpenAfterDelay))
 		{
 			this.Delay += Time.deltaTime;
-			if ((double) this.Delay >= (double) this.OpenAfterDelay)
+			if (this.Delay >= this.OpenAfterDelay)
 			{
-				if ((bool) this.PredefinedPortal)
+				if (this.PredefinedPortal)
 				{
-					this.PredefinedPortal.SendMessage("MakePortal", (object) 1);
+					this.PredefinedPortal.SendMessage("MakePortal", 1);
 				}
-				if ((bool) this.SecondPredefinedPortal)
+				if (this.SecondPredefinedPortal)
 				{
-					this.SecondPredefinedPortal.SendMessage("MakePortal", (object) 2);
+					this.SecondPredefinedPortal.SendMessage("MakePortal", 2);
 				}
 			}
 		}

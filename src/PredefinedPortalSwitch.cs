@@ -17,6 +17,6 @@ public class PredefinedPortalSwitch : MonoBehaviour
     public void OnActive()
     {
         this.Index++;
-        this.PredefinedPortals[(int) Mathf.Repeat((float) this.Index, (float) this.PredefinedPortals.Length)].SendMessage("MakePortal", (object) 1);
+        this.PredefinedPortals[(int) Mathf.Repeat(this.Index, this.PredefinedPortals.Length)].SendMessage("MakePortal", 1);
     }
 }

@@ -22,8 +22,7 @@ public class PushBodies : MonoBehaviour
 		if ((body == null) || !body.useGravity)
 			return;
 
-		// Masking with 0x1f keeps the shift within 0..31.
-		var bodyLayerMask = (1 << (int)((body.gameObject.layer & 0x1f)));
+		var bodyLayerMask = 1 << body.gameObject.layer;
 		if ((bodyLayerMask & pushLayers.value) == 0) return;
 
 		// A mostly downward move (y below -0.3) means standing on the body, not pushing it.

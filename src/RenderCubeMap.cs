@@ -81,7 +81,7 @@ public class RenderCubeMap : MonoBehaviour
                 // A mask bit per face. For example, on frame 9 face 3 is rendered with mask 8.
                 // 0x3f renders all six faces.
                 int faceToRender = Time.frameCount % 6;
-                int faceMask = ((int)(1 << (faceToRender & 0x1f)));
+                int faceMask = 1 << faceToRender;
                 this.UpdateCubemap(faceMask);
             }
             else
@@ -101,7 +101,7 @@ public class RenderCubeMap : MonoBehaviour
             go.transform.position = this.transform.position;
             go.transform.rotation = Quaternion.identity;
             this.cam = go.camera;
-            this.cam.cullingMask = ((int)this.Layers);
+            this.cam.cullingMask = this.Layers;
             // Only objects within 80 units show in the reflection.
             this.cam.farClipPlane = 80f;
             this.cam.enabled = false;

@@ -34,7 +34,7 @@ public class Reset_DestroyerScript : UnityEngine.MonoBehaviour
 		{
 			if ( other.gameObject.layer == 11 )
 			{
-				(other.attachedRigidbody as UnityEngine.Component).gameObject.tag = "Deleted";
+				other.attachedRigidbody.gameObject.tag = "Deleted";
 			}
 		}
 	}

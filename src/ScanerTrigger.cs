@@ -28,19 +28,19 @@ public class ScanerTrigger : UnityEngine.MonoBehaviour
 	{
 		if ( !initialize )
 		{
-			if ( (transform.parent as UnityEngine.Component).gameObject.tag == "Portal2" )
+			if ( transform.parent.gameObject.tag == "Portal2" )
 			{
 				if ( PCScript.portal1isON && PCScript.scaner1Mesh )
 				{
-					if ( (scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) ) == null )
+					if ( scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) ) == null )
 					{
-						(scanerzoneOut as UnityEngine.Component).gameObject.AddComponent( typeof( UnityEngine.MeshCollider ) );
+						scanerzoneOut.gameObject.AddComponent( typeof( UnityEngine.MeshCollider ) );
 					}
-					((UnityEngine.MeshCollider)(scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = null;
-					((UnityEngine.MeshCollider)(scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = PCScript.scaner1Mesh;
+					((UnityEngine.MeshCollider)scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = null;
+					((UnityEngine.MeshCollider)scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = PCScript.scaner1Mesh;
 					// A Portal2 scanner registers with index 2 and uses portal 1's mesh; the else
 					// branch does the reverse.
-					PCScript.AddOutCollision( (scanerzoneOut as UnityEngine.Component).collider, 2 );
+					PCScript.AddOutCollision( scanerzoneOut.collider, 2 );
 					initialize = true;
 				}
 			}
@@ -48,13 +48,13 @@ public class ScanerTrigger : UnityEngine.MonoBehaviour
 			{
 				if ( PCScript.portal2isON && PCScript.scaner2Mesh )
 				{
-					if ( (scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) ) == null )
+					if ( scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) ) == null )
 					{
-						(scanerzoneOut as UnityEngine.Component).gameObject.AddComponent( typeof( UnityEngine.MeshCollider ) );
+						scanerzoneOut.gameObject.AddComponent( typeof( UnityEngine.MeshCollider ) );
 					}
-					((UnityEngine.MeshCollider)(scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = null;
-					((UnityEngine.MeshCollider)(scanerzoneOut as UnityEngine.Component).GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = PCScript.scaner2Mesh;
-					PCScript.AddOutCollision( (scanerzoneOut as UnityEngine.Component).collider, 1 );
+					((UnityEngine.MeshCollider)scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = null;
+					((UnityEngine.MeshCollider)scanerzoneOut.GetComponent( typeof( UnityEngine.MeshCollider ) )).sharedMesh = PCScript.scaner2Mesh;
+					PCScript.AddOutCollision( scanerzoneOut.collider, 1 );
 					initialize = true;
 				}
 			}
@@ -67,12 +67,12 @@ public class ScanerTrigger : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter( UnityEngine.Collider other )
 	{
-		if ( initialize && (bool)(scanerzoneIn as UnityEngine.Component).collider && (bool)(scanerzoneOut as UnityEngine.Component).collider )
+		if ( initialize && scanerzoneIn.collider && scanerzoneOut.collider )
 		{
 			other.gameObject.BroadcastMessage( "BodyDontCollideWithPortals", 1, UnityEngine.SendMessageOptions.DontRequireReceiver );
 			other.gameObject.BroadcastMessage( "BodyDontCollideWithPortals", 2, UnityEngine.SendMessageOptions.DontRequireReceiver );
-			UnityEngine.Physics.IgnoreCollision( other, (scanerzoneIn as UnityEngine.Component).collider );
-			UnityEngine.Physics.IgnoreCollision( other, (scanerzoneOut as UnityEngine.Component).collider );
+			UnityEngine.Physics.IgnoreCollision( other, scanerzoneIn.collider );
+			UnityEngine.Physics.IgnoreCollision( other, scanerzoneOut.collider );
 		}
 	}
 

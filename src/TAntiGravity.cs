@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -97,7 +96,7 @@ public class TAntiGravity : MonoBehaviour
 		RotateSpeed = Mathf.Lerp(RotateSpeed, RotationAngle, Time.deltaTime * 2f);
 		Tube.transform.Rotate(0f, 0f - RotateSpeed, 0f);
 		RotatePart.transform.Rotate(0f, 0f, 0f - RotateSpeed);
-		if ((bool)TelepotedTube)
+		if (TelepotedTube)
 		{
 			TelepotedTube.transform.Rotate(0f, 0f - RotateSpeed, 0f);
 		}

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -71,7 +70,7 @@ public class TAntiGravityBeam : MonoBehaviour
 
 	public virtual void DestroyChild()
 	{
-		if ((bool)Child)
+		if (Child)
 		{
 			UnityEngine.Object.DestroyImmediate(Child);
 		}
@@ -79,7 +78,7 @@ public class TAntiGravityBeam : MonoBehaviour
 
 	public virtual void DestroyOldTeleportingBox()
 	{
-		if ((bool)EndObject && EndType == cTeleport)
+		if (EndObject && EndType == cTeleport)
 		{
 			UnityEngine.Object.DestroyImmediate(EndObject);
 		}
@@ -88,7 +87,7 @@ public class TAntiGravityBeam : MonoBehaviour
 	public virtual void OnDestroy()
 	{
 		// Only a beam spawned through a portal owns its start box.
-		if (StartType == cTeleport && (bool)StartObject)
+		if (StartType == cTeleport && StartObject)
 		{
 			UnityEngine.Object.Destroy(StartObject);
 		}
@@ -102,7 +101,7 @@ public class TAntiGravityBeam : MonoBehaviour
 		if (!EndObject)
 		{
 			// The name gets a random suffix from 0 to 100, so names can repeat.
-			EndObject = new GameObject(RuntimeServices.op_Addition(RuntimeServices.op_Addition(transform.name, "_box_"), (object)Mathf.Round(UnityEngine.Random.value * 100f)));
+			EndObject = new GameObject(transform.name + "_box_" + Mathf.Round(UnityEngine.Random.value * 100f));
 			EndObject.layer = 2;
 			EndObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 			EndObject.AddComponent(typeof(BoxCollider));
@@ -121,7 +120,7 @@ public class TAntiGravityBeam : MonoBehaviour
 	public virtual void MoveTeleportBox(Vector3 pnt)
 	{
 		// Skips the move when the point is unchanged.
-		if ((bool)EndObject && LastPos != pnt)
+		if (EndObject && LastPos != pnt)
 		{
 			EndObject.transform.position = pnt + transform.up * 0.05f;
 			EndObject.transform.rotation = transform.rotation;
@@ -166,7 +165,7 @@ public class TAntiGravityBeam : MonoBehaviour
 			return;
 		}
 		RaycastHit hitInfo = raycast.GetHitInfo();
-		if ((bool)hitInfo.transform)
+		if (hitInfo.transform)
 		{
 			SetRayProperties(hitInfo.distance);
 			int layer = hitInfo.collider.gameObject.layer;

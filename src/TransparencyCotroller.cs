@@ -43,7 +43,7 @@ public class TransparencyCotroller : UnityEngine.MonoBehaviour
 		// player is inside the trigger.
 		if ( !raycasted && !lockTransparency )
 		{
-			(transform.parent as UnityEngine.Component).renderer.material.SetFloat( "_TransValue", 1f );
+			transform.parent.renderer.material.SetFloat( "_TransValue", 1f );
 			return;
 		}
 		float distance = UnityEngine.Mathf.Abs( plane.GetDistanceToPoint( cam.transform.position ) );
@@ -64,7 +64,7 @@ public class TransparencyCotroller : UnityEngine.MonoBehaviour
 				bc = 1f - ( maxDistance - distance ) / ( maxDistance - minDistance );
 			}
 		}
-		(transform.parent as UnityEngine.Component).renderer.material.SetFloat( "_TransValue", bc );
+		transform.parent.renderer.material.SetFloat( "_TransValue", bc );
 	}
 
 	public virtual void OnTriggerEnter( UnityEngine.Collider other )

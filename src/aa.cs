@@ -82,7 +82,7 @@ public class aa : MonoBehaviour
             this.ActionTime += (Time.deltaTime / 2f);
             this.ActionTime = Mathf.Clamp01(this.ActionTime);
             // Height goes from y = 3 down to y = 0 in world space. X and z are kept.
-            float move = Mathf.Lerp((float) 3f, (float) 0f, this.ActionTime);
+            float move = Mathf.Lerp(3f, 0f, this.ActionTime);
             Vector3 pos = this.MovingPart.position;
             pos.y = move;
             this.MovingPart.position = pos;

@@ -36,11 +36,11 @@ public class ab : MonoBehaviour
             {
                 // Ping-pong runs over Length - 1 and Repeat over Length, so with 3 entries they
                 // give 0,1,2,1,0 and 0,1,2,0,1,2.
-                this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
+                this.CurrentState = (int) Mathf.PingPong(this.Step, this.Rotations.Length - 1);
             }
             else
             {
-                this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) this.Rotations.Length);
+                this.CurrentState = (int) Mathf.Repeat(this.Step, this.Rotations.Length);
             }
             this.ActionTime = 0f;
             this.BeginRotation = true;

@@ -50,11 +50,11 @@ public class ab_RotateMapPart : MonoBehaviour
                 if (this.PingPong)
                 {
                     // The range is Length - 1 for ping-pong and Length for Repeat, the same as in ab.
-                    this.CurrentState = (int) Mathf.PingPong((float) this.Step, (float) (this.Rotations.Length - 1));
+                    this.CurrentState = (int) Mathf.PingPong(this.Step, this.Rotations.Length - 1);
                 }
                 else
                 {
-                    this.CurrentState = (int) Mathf.Repeat((float) this.Step, (float) this.Rotations.Length);
+                    this.CurrentState = (int) Mathf.Repeat(this.Step, this.Rotations.Length);
                 }
                 this.ActionTime = 0f;
             }
