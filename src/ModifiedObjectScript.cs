@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
@@ -55,16 +54,16 @@ public class ModifiedObjectScript : MonoBehaviour
 
 	public virtual string GetMaskedShader(string ShaderName, string PortalTag)
 	{
-		string text = "Portal/Masked/" + ShaderName;
+		string maskedShader = "Portal/Masked/" + ShaderName;
 		if (PortalTag == "Portal1")
 		{
-			text += " Portal 1";
+			maskedShader += " Portal 1";
 		}
 		else
 		{
-			text += " Portal 2";
+			maskedShader += " Portal 2";
 		}
-		return text;
+		return maskedShader;
 	}
 
 	private static bool IsPortalLayer(GameObject layerObject)
@@ -327,8 +326,8 @@ public class ModifiedObjectScript : MonoBehaviour
 
 	public virtual void InitReflectionMatrixAndOtherStuff()
 	{
-		Matrix4x4 matrix4x = CalculateReflectionMatrix(new Vector4(Portal.up.x, Portal.up.y, Portal.up.z, 0f));
-		Matrix4x4 matrix4x2 = CalculateReflectionMatrix(new Vector4(Portal.right.x, Portal.right.y, Portal.right.z, 0f));
+		Matrix4x4 reflectionVertical = CalculateReflectionMatrix(new Vector4(Portal.up.x, Portal.up.y, Portal.up.z, 0f));
+		Matrix4x4 reflectionHorizontal = CalculateReflectionMatrix(new Vector4(Portal.right.x, Portal.right.y, Portal.right.z, 0f));
 		rotate = otherPortal.rotation * Quaternion.Inverse(Portal.rotation);
 		AxeRotation = Quaternion.AngleAxis(180f, Portal.forward);
 		ObjectRotation = rotate * AxeRotation;
@@ -336,7 +335,7 @@ public class ModifiedObjectScript : MonoBehaviour
 		reflection *= Matrix4x4.TRS(new Vector3(0f, 0f, 0f), rotate, new Vector3(1f, 1f, 1f));
 		// The mirror reflects across the portal's up and right planes, rotates into the other
 		// portal's frame and translates between the portals, each offset 0.005 along up.
-		reflection *= matrix4x * matrix4x2;
+		reflection *= reflectionVertical * reflectionHorizontal;
 		reflection *= Matrix4x4.TRS(-(Portal.position + Portal.up * 0.005f), Quaternion.identity, new Vector3(1f, 1f, 1f));
 		PortalPlane = new Plane(Portal.up, Portal.position + Portal.up * 0.008f);
 		tmpVelocityRotationMatrix = Matrix4x4.TRS(new Vector3(0f, 0f, 0f), ObjectRotation, new Vector3(1f, 1f, 1f));

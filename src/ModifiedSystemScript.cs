@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -111,15 +110,15 @@ public class ModifiedSystemScript : MonoBehaviour
 	public virtual void InitReflectionMatrixAndOtherStuff()
 	{
 		FirstTime = true;
-		Matrix4x4 matrix4x = CalculateReflectionMatrix(new Vector4(Portal.up.x, Portal.up.y, Portal.up.z, 0f));
-		Matrix4x4 matrix4x2 = CalculateReflectionMatrix(new Vector4(Portal.right.x, Portal.right.y, Portal.right.z, 0f));
+		Matrix4x4 reflectionVertical = CalculateReflectionMatrix(new Vector4(Portal.up.x, Portal.up.y, Portal.up.z, 0f));
+		Matrix4x4 reflectionHorizontal = CalculateReflectionMatrix(new Vector4(Portal.right.x, Portal.right.y, Portal.right.z, 0f));
 		rotate = otherPortal.rotation * Quaternion.Inverse(Portal.rotation);
 		AxeRotation = Quaternion.AngleAxis(180f, Portal.forward);
 		ObjectRotation = rotate * AxeRotation;
 		// Same mirror as the object variant but with no 0.005 offset along the portal up.
 		reflection = Matrix4x4.TRS(otherPortal.position, Quaternion.identity, new Vector3(1f, 1f, 1f));
 		reflection *= Matrix4x4.TRS(new Vector3(0f, 0f, 0f), rotate, new Vector3(1f, 1f, 1f));
-		reflection *= matrix4x * matrix4x2;
+		reflection *= reflectionVertical * reflectionHorizontal;
 		reflection *= Matrix4x4.TRS(-Portal.position, Quaternion.identity, new Vector3(1f, 1f, 1f));
 	}
 

@@ -114,16 +114,16 @@ public class PortalColisionController : MonoBehaviour {
     // sound lol
     public virtual void MakeSound (int num, Vector3 pos)
     {
-        GameObject map;
+        GameObject sound;
 
-        map = (GameObject)Instantiate(SoundObject, pos, Quaternion.identity);
+        sound = (GameObject)Instantiate(SoundObject, pos, Quaternion.identity);
 
         switch(num) {
-            case 0: { map.GetComponent<PortalShootSound>().Init(map.GetComponent<PortalShootSound>().Portal_Destroy); break; }
-            case 1: { map.GetComponent<PortalShootSound>().Init(map.GetComponent<PortalShootSound>().Portal1_Open); break; }
-            case 2: { map.GetComponent<PortalShootSound>().Init(map.GetComponent<PortalShootSound>().Portal2_Open); break; }
-            case 3: { map.GetComponent<PortalShootSound>().Init(map.GetComponent<PortalShootSound>().Portal_WasOpened); break; }
-            case 4: { map.GetComponent<PortalShootSound>().Init(map.GetComponent<PortalShootSound>().Portal_Close); break; }
+            case 0: { sound.GetComponent<PortalShootSound>().Init(sound.GetComponent<PortalShootSound>().Portal_Destroy); break; }
+            case 1: { sound.GetComponent<PortalShootSound>().Init(sound.GetComponent<PortalShootSound>().Portal1_Open); break; }
+            case 2: { sound.GetComponent<PortalShootSound>().Init(sound.GetComponent<PortalShootSound>().Portal2_Open); break; }
+            case 3: { sound.GetComponent<PortalShootSound>().Init(sound.GetComponent<PortalShootSound>().Portal_WasOpened); break; }
+            case 4: { sound.GetComponent<PortalShootSound>().Init(sound.GetComponent<PortalShootSound>().Portal_Close); break; }
         } //<<<
     }
 
@@ -189,8 +189,8 @@ public class PortalColisionController : MonoBehaviour {
     /// </summary>
     public virtual void CreatePortals (bool InNewPlace, Vector3 NewPosition, Vector3 ShootPosition)
     {
-        Transform map;
-        Transform map2;
+        Transform portal;
+        Transform sparks;
 
         PlayerScript.touchPortalZone = 0.2f;
 
@@ -225,38 +225,38 @@ public class PortalColisionController : MonoBehaviour {
                      }
                  }
 
-                 map = (Transform) Instantiate(PortalRegister1.PortalPrefab, NewPosition, PortalRegister1.Rotation);
+                 portal = (Transform) Instantiate(PortalRegister1.PortalPrefab, NewPosition, PortalRegister1.Rotation);
                  // Register 1 passes true and register 2 passes false, so the receivers can tell
                  // the freshly shot portal from the one being respawned.
-                 map.BroadcastMessage("InitAnimation", true);
+                 portal.BroadcastMessage("InitAnimation", true);
 
                  // The hit wave is lifted 0.005 along the portal's local up and the sparks 0.075,
                  // so both sit just in front of the surface.
-                 Instantiate(PortalRegister1.HitWave, map.TransformPoint(0,0.005f,0), PortalRegister1.Rotation);
+                 Instantiate(PortalRegister1.HitWave, portal.TransformPoint(0,0.005f,0), PortalRegister1.Rotation);
 
                  if (PortalRegister1.PortalPrefab.CompareTag("Portal1")){
-                     map2 = (Transform)(Instantiate(SparksFw1.transform, map.TransformPoint(0,0.075f,0), PortalRegister1.Rotation));
+                     sparks = (Transform)(Instantiate(SparksFw1.transform, portal.TransformPoint(0,0.075f,0), PortalRegister1.Rotation));
                      // The sparks are removed after 0.49 s. The shot sparks on the other branch
                      // last 0.8 s.
-                     Destroy(map2.gameObject, 0.49f);
+                     Destroy(sparks.gameObject, 0.49f);
                  } else {
-                     map2 = (Transform)(Instantiate(SparksFw2.transform, map.TransformPoint(0,0.075f,0), PortalRegister1.Rotation));
-                     Destroy(map2.gameObject, 0.49f);
+                     sparks = (Transform)(Instantiate(SparksFw2.transform, portal.TransformPoint(0,0.075f,0), PortalRegister1.Rotation));
+                     Destroy(sparks.gameObject, 0.49f);
                  }
             }
 
             if (PortalRegister2.Prepared) {
-                map = (Transform) Instantiate(PortalRegister2.PortalPrefab, PortalRegister2.Position, PortalRegister2.Rotation);
-                map.BroadcastMessage("InitAnimation", false);
+                portal = (Transform) Instantiate(PortalRegister2.PortalPrefab, PortalRegister2.Position, PortalRegister2.Rotation);
+                portal.BroadcastMessage("InitAnimation", false);
 
-                Instantiate(PortalRegister2.HitWave, map.TransformPoint(0, 0.005f, 0), PortalRegister2.Rotation);
+                Instantiate(PortalRegister2.HitWave, portal.TransformPoint(0, 0.005f, 0), PortalRegister2.Rotation);
 
                 if (PortalRegister2.PortalPrefab.CompareTag("Portal1")) {
-                    map2 = (Transform)(Instantiate(SparksFw1.transform, map.TransformPoint(0, 0.075f, 0), PortalRegister2.Rotation));
-                    Destroy(map2.gameObject, 0.49f);
+                    sparks = (Transform)(Instantiate(SparksFw1.transform, portal.TransformPoint(0, 0.075f, 0), PortalRegister2.Rotation));
+                    Destroy(sparks.gameObject, 0.49f);
                 } else {
-                    map2 = (Transform)(Instantiate(SparksFw2.transform, map.TransformPoint(0, 0.075f, 0), PortalRegister2.Rotation));
-                    Destroy(map2.gameObject, 0.49f);
+                    sparks = (Transform)(Instantiate(SparksFw2.transform, portal.TransformPoint(0, 0.075f, 0), PortalRegister2.Rotation));
+                    Destroy(sparks.gameObject, 0.49f);
                 }
             }
 
@@ -269,11 +269,11 @@ public class PortalColisionController : MonoBehaviour {
 
             if (PortalRegister1.Prepared) {
                 if (PortalRegister1.PortalPrefab.CompareTag("Portal1")) {
-                    map2 = (Transform)(Instantiate(Sparks1.transform, ShootPosition, PortalRegister1.Rotation));
-                    Destroy(map2.gameObject, 0.8f);
+                    sparks = (Transform)(Instantiate(Sparks1.transform, ShootPosition, PortalRegister1.Rotation));
+                    Destroy(sparks.gameObject, 0.8f);
                 } else {
-                    map2 = (Transform)(Instantiate(Sparks2.transform, ShootPosition, PortalRegister1.Rotation));
-                    Destroy(map2.gameObject, 0.8f);
+                    sparks = (Transform)(Instantiate(Sparks2.transform, ShootPosition, PortalRegister1.Rotation));
+                    Destroy(sparks.gameObject, 0.8f);
                 }
             }
         }
