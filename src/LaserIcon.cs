@@ -9,6 +9,6 @@ public class LaserIcon : MonoBehaviour
     /// </summary>
     public virtual void OnDrawGizmos()
     {
-        Gizmos.DrawIcon(base.transform.position, "LaserIcon.tif");
+        Gizmos.DrawIcon(transform.position, "LaserIcon.tif");
     }
 }

@@ -80,7 +80,7 @@ public class TAntiGravity : MonoBehaviour
 			{
 				// Enabled and active spins one way, enabled only the other way, and disabled
 				// stops. The target is 40 degrees per second.
-				RotationAngle = (0f - Time.deltaTime) * 40f;
+				RotationAngle = -Time.deltaTime * 40f;
 			}
 			else
 			{
@@ -94,11 +94,11 @@ public class TAntiGravity : MonoBehaviour
 		// Eases toward the target instead of jumping. At 60 fps, t is about 0.033, so about 3% of
 		// the gap closes each frame.
 		RotateSpeed = Mathf.Lerp(RotateSpeed, RotationAngle, Time.deltaTime * 2f);
-		Tube.transform.Rotate(0f, 0f - RotateSpeed, 0f);
-		RotatePart.transform.Rotate(0f, 0f, 0f - RotateSpeed);
+		Tube.transform.Rotate(0f, -RotateSpeed, 0f);
+		RotatePart.transform.Rotate(0f, 0f, -RotateSpeed);
 		if (TelepotedTube)
 		{
-			TelepotedTube.transform.Rotate(0f, 0f - RotateSpeed, 0f);
+			TelepotedTube.transform.Rotate(0f, -RotateSpeed, 0f);
 		}
 	}
 

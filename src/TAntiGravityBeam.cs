@@ -219,21 +219,21 @@ public class TAntiGravityBeam : MonoBehaviour
 
 	public virtual void CreateTeleportedStuff(GameObject clonedObj)
 	{
-		// Clones this whole beam at the teleport box. The local variable hides base.transform.
-		Transform transform = (Transform)UnityEngine.Object.Instantiate(base.transform, clonedObj.transform.position, clonedObj.transform.rotation);
+		// Clones this whole beam at the teleport box.
+		Transform newStart = (Transform)UnityEngine.Object.Instantiate(transform, clonedObj.transform.position, clonedObj.transform.rotation);
 		if (StartType == cTeleport)
 		{
-			transform.localScale = Vector3.one;
+			newStart.localScale = Vector3.one;
 		}
 		// Instantiate copies this beam's fields. These messages reset the clone's start, end and
 		// child so it never destroys this beam's objects.
-		transform.SendMessage("SetStartType", cTeleport, SendMessageOptions.DontRequireReceiver);
-		transform.SendMessage("SetStartObject", clonedObj, SendMessageOptions.DontRequireReceiver);
-		transform.SendMessage("UpdateObject", true, SendMessageOptions.DontRequireReceiver);
+		newStart.SendMessage("SetStartType", cTeleport, SendMessageOptions.DontRequireReceiver);
+		newStart.SendMessage("SetStartObject", clonedObj, SendMessageOptions.DontRequireReceiver);
+		newStart.SendMessage("UpdateObject", true, SendMessageOptions.DontRequireReceiver);
 		// Parented after setup so the clone moves and is destroyed with its box.
-		transform.parent = clonedObj.transform;
+		newStart.parent = clonedObj.transform;
 		// Recorded so that destroying this beam also removes the clone.
-		Child = transform.gameObject;
+		Child = newStart.gameObject;
 	}
 
 	public virtual void SetStartType(int type)
