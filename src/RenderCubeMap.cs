@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -19,14 +18,14 @@ public class RenderCubeMap : MonoBehaviour
     public RenderCubeMap()
     {
         // 128 is the size used before SwitchDetalisation runs.
-        this.cubemapSize = 0x80;
+        this.cubemapSize = 128;
         this.Layers = -1;
         this.GunReflection = true;
     }
     public void Start()
     {
         // The GunReflection preference defaults to 1. When it is 0, no cubemap is ever rendered.
-        this.GunReflection = ((PlayerPrefs.GetInt("GunReflection", 1) == 1) ? 1 : 0) != 0;
+        this.GunReflection = PlayerPrefs.GetInt("GunReflection", 1) == 1;
         if (this.GunReflection)
         {
             this.SwitchDetalisation();
@@ -46,23 +45,23 @@ public class RenderCubeMap : MonoBehaviour
         }
         else if (level == 1)
         {
-            this.cubemapSize = 0x10;
+            this.cubemapSize = 16;
         }
         else if (level == 2)
         {
-            this.cubemapSize = 0x20;
+            this.cubemapSize = 32;
         }
         else if (level == 3)
         {
-            this.cubemapSize = 0x40;
+            this.cubemapSize = 64;
         }
         else if (level == 4)
         {
-            this.cubemapSize = 0x80;
+            this.cubemapSize = 128;
         }
         else if (level == 5)
         {
-            this.cubemapSize = 0x100;
+            this.cubemapSize = 256;
         }
         this.oldLevel = (QualityLevel) QualitySettings.GetQualityLevel();
     }
@@ -108,7 +107,7 @@ public class RenderCubeMap : MonoBehaviour
         }
         if (!this.rtex)
         {
-            this.rtex = new RenderTexture(this.cubemapSize, this.cubemapSize, 0x10);
+            this.rtex = new RenderTexture(this.cubemapSize, this.cubemapSize, 16);
             this.rtex.isPowerOfTwo = true;
             this.rtex.isCubemap = true;
             this.rtex.hideFlags = HideFlags.HideAndDontSave;

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +18,7 @@ public class RenderCubeMapOnce : MonoBehaviour
     private QualityLevel oldLevel;
     public RenderCubeMapOnce()
     {
-        this.cubemapSize = 0x80;
+        this.cubemapSize = 128;
         this.oldLevel = (QualityLevel) (-1);
     }
     public void Start()
@@ -33,27 +32,27 @@ public class RenderCubeMapOnce : MonoBehaviour
         int level = QualitySettings.GetQualityLevel();
         if (level == 0)
         {
-            this.cubemapSize = 0x10;
+            this.cubemapSize = 16;
         }
         else if (level == 1)
         {
-            this.cubemapSize = 0x20;
+            this.cubemapSize = 32;
         }
         else if (level == 2)
         {
-            this.cubemapSize = 0x40;
+            this.cubemapSize = 64;
         }
         else if (level == 3)
         {
-            this.cubemapSize = 0x80;
+            this.cubemapSize = 128;
         }
         else if (level == 4)
         {
-            this.cubemapSize = 0x100;
+            this.cubemapSize = 256;
         }
         else if (level == 5)
         {
-            this.cubemapSize = 0x200;
+            this.cubemapSize = 512;
         }
         this.oldLevel = (QualityLevel) QualitySettings.GetQualityLevel();
     }
@@ -82,7 +81,7 @@ public class RenderCubeMapOnce : MonoBehaviour
         }
         if (!this.rtex)
         {
-            this.rtex = new RenderTexture(this.cubemapSize, this.cubemapSize, 0x10);
+            this.rtex = new RenderTexture(this.cubemapSize, this.cubemapSize, 16);
             this.rtex.isPowerOfTwo = true;
             this.rtex.isCubemap = true;
             this.rtex.hideFlags = HideFlags.HideAndDontSave;
