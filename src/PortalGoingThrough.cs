@@ -187,9 +187,8 @@ public class PortalGoingThrough : UnityEngine.MonoBehaviour
 		// The root is kept in the zone if any other of its colliders still holds a live InsideIT
 		// marker for this portal.
 		UnityEngine.Component[] MainObjectCols = MainObject.GetComponentsInChildren( typeof( UnityEngine.Collider ) );
-		foreach ( UnityEngine.Collider ol_loopVariable in MainObjectCols )
+		foreach ( UnityEngine.Collider ol in MainObjectCols )
 		{
-			UnityEngine.Collider ol = ol_loopVariable;
 			if ( ol == other )
 			{
 				continue;
